@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using COM_A;
+
+namespace COM_A.Tests
+{
+    /// <summary>
+    /// Runs the forms under test on one UI thread with a message loop, and answers the dialogs
+    /// they open as a user would: a message box with the next queued DialogResult (else OK or
+    /// Yes), a file dialog by typing the next queued path and pressing its button, any other
+    /// dialog with the next queued Action&lt;Form&gt;.
+    /// </summary>
+    static class Ui
+    {
+        const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+        static Control host;
+        static Thread thread;
+        static readonly HashSet<Form> handled = new HashSet<Form>();
+        public static readonly Queue<object> Answers = new Queue<object>();
+        public static readonly List<string> Messages = new List<string>();
+
+        static void Start()
+        {
+            ManualResetEvent ready = new ManualResetEvent(false);
+            thread = new Thread(() =>
+            {
+                host = new Control();
+                host.CreateControl();
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                timer.Interval = 50;
+                timer.Tick += (s, e) => AnswerDialogs();
+                timer.Start();
+                ready.Set();
+                Application.Run();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.WaitOne();
+        }
+
+        public static T Do<T>(Func<T> f)
+        {
+            if (thread == null || !thread.IsAlive)
+                Start();
+            return (T)host.Invoke(f);
+        }
+
+        public static void Do(Action a)
+        {
+            Do<object>(() => { a(); return null; });
+        }
+
+        /// <summary>Creates and shows a Form1 as Program does (Load runs), with no message left over.</summary>
+        public static Form1 NewForm()
+        {
+            Form1 form = Do(() => { Form1 f = new Form1(); f.Show(); return f; });
+            Do(() => { Answers.Clear(); Messages.Clear(); });
+            return form;
+        }
+
+        public static void Close(Form1 form)
+        {
+            Do(() => form.Dispose());
+        }
+
+        public static T Get<T>(Form1 form, string name)
+        {
+            return (T)typeof(Form1).GetField(name, Hidden).GetValue(form);
+        }
+
+        public static void Set(Form1 form, string name, object value)
+        {
+            typeof(Form1).GetField(name, Hidden).SetValue(form, value);
+        }
+
+        /// <summary>Raises an event of a control the way the control itself does.</summary>
+        public static void Raise(Control control, string onEvent, EventArgs e)
+        {
+            Do(() => control.GetType().GetMethod(onEvent, Hidden, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e }));
+        }
+
+        /// <summary>Types the text into a text box key by key, then Enter.</summary>
+        public static void Type(TextBox box, string text, bool enter = true)
+        {
+            Do(() => box.Focus());
+            foreach (char c in text + (enter ? "\r" : ""))
+            {
+                KeyPressEventArgs e = new KeyPressEventArgs(c);
+                Raise(box, "OnKeyPress", e);
+                if (!e.Handled && c != '\r')
+                    Do(() => { box.SelectedText = c.ToString(); });
+            }
+        }
+
+        public static bool WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (Do(condition))
+                    return true;
+                Thread.Sleep(50);
+            }
+            return false;
+        }
+
+        static void AnswerDialogs()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (f is Form1 || !f.Visible || !handled.Add(f))
+                    continue;
+                string type = f.GetType().Name;
+                if (type == "MessageBoxForm")
+                {
+                    Messages.Add((string)f.GetType().GetField("msgbox_text", Hidden).GetValue(f));
+                    Button[] buttons = ((Button[])f.GetType().GetField("buttons", Hidden).GetValue(f)).Where(b => b != null).ToArray();
+                    DialogResult answer = Answers.Count > 0 && Answers.Peek() is DialogResult ? (DialogResult)Answers.Dequeue() : DialogResult.None;
+                    Button button = buttons.FirstOrDefault(b => b.DialogResult == answer)
+                        ?? buttons.FirstOrDefault(b => b.DialogResult == DialogResult.OK)
+                        ?? buttons.First(b => b.DialogResult == DialogResult.Yes);
+                    button.PerformClick();
+                }
+                else if (type == "DialogForm")
+                {
+                    string path = Answers.Count > 0 ? Answers.Dequeue() as string : null;
+                    if (path == null)
+                    {
+                        f.DialogResult = DialogResult.Cancel;
+                        continue;
+                    }
+                    ComboBox name = AllControls(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                    name.Text = path;
+                    ((Button)f.AcceptButton).PerformClick();
+                }
+                else if (Answers.Count > 0 && Answers.Peek() is Action<Form>)
+                {
+                    ((Action<Form>)Answers.Dequeue())(f);
+                }
+            }
+            handled.RemoveWhere(f => f.IsDisposed || !f.Visible);
+        }
+
+        public static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in AllControls(c))
+                    yield return child;
+            }
+        }
+    }
+}
