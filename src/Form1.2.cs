@@ -69,7 +69,7 @@ namespace COM_A
                     sw.WriteLine("FileAttr"); //文件参数段
                     // The FileAttr line stores the material as the combo box index, not the
                     // material code.
-                    sw.WriteLine(cmbMaterial.SelectedIndex+ "," + HalfCutMode + "," + ArrangeMode + "," + CharGap + "," + Density); 
+                    sw.WriteLine(cmbMaterial.SelectedIndex+ "," + HalfCutMode + "," + ArrangeMode + "," + CharGap + "," + Density + "," + FontOption + "," + SizeRatio); 
                     sw.WriteLine("FileEND");
                     sw.Close();
                     mystream.Close();
@@ -106,7 +106,7 @@ namespace COM_A
                     sw.WriteLine(InputSNTypes[i] + "," + InputStartSns[i] + "," + InputEndSns[i]);
                 }
                 sw.WriteLine("FileAttr"); //文件参数段
-                sw.WriteLine(cmbMaterial.SelectedIndex + "," + HalfCutMode + "," + ArrangeMode + "," + CharGap + "," + Density);
+                sw.WriteLine(cmbMaterial.SelectedIndex + "," + HalfCutMode + "," + ArrangeMode + "," + CharGap + "," + Density + "," + FontOption + "," + SizeRatio);
                 sw.WriteLine("FileEND");
                 sw.Close();
                 fileStream.Close();

@@ -299,7 +299,7 @@ namespace COM_A
             }
             else if (InputSNTypes[rowSelectdindex] == 4)
             {
-                tbDispSN.Text = "ESQ 0-999";
+                tbDispSN.Text = "SEQ 0-999";
                 tbSN1.Text = InputStartSns[rowSelectdindex].ToString();
                 tbSN2.Text = InputEndSns[rowSelectdindex].ToString();
             }

@@ -30,5 +30,33 @@ namespace COM_A.Tests
                 Ui.Close(form);
             }
         }
+
+        [Fact]
+        public void ClosingAsksFirstStoresTheSerialSettingsAndExits()
+        {
+            Form1 form = Ui.NewForm();
+            Ui.Do(() => Ui.Get<ComboBox>(form, "comboBox2").Text = "19200");
+            Ui.Do(() => Ui.Get<ComboBox>(form, "comboBox4").Text = "8");
+            Ui.Answers.Enqueue(DialogResult.No);
+            Ui.Do(() => form.Close());
+            Assert.Equal(new[] { "Программа сейчас используется" }, Ui.Messages);
+            Assert.False(Ui.Do(() => form.IsDisposed));
+
+            Ui.Answers.Enqueue(DialogResult.Yes);
+            Ui.Do(() => form.Close());
+            Assert.True(Ui.Exited());
+            Assert.True(form.IsDisposed);
+
+            form = Ui.NewForm();
+            try
+            {
+                Assert.Equal("19200", Ui.Do(() => Ui.Get<ComboBox>(form, "comboBox2").Text));
+                Assert.Equal("8", Ui.Do(() => Ui.Get<ComboBox>(form, "comboBox4").Text));
+            }
+            finally
+            {
+                Ui.Close(form);
+            }
+        }
     }
 }

@@ -5,6 +5,10 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using COM_A;
+using Xunit;
+
+// The tests share one UI thread and its dialog answers.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace COM_A.Tests
 {
@@ -50,6 +54,12 @@ namespace COM_A.Tests
             return (T)host.Invoke(f);
         }
 
+        /// <summary>True once Application.Exit has ended the UI thread's message loop.</summary>
+        public static bool Exited()
+        {
+            return thread.Join(10000);
+        }
+
         public static void Do(Action a)
         {
             Do<object>(() => { a(); return null; });
@@ -76,6 +86,33 @@ namespace COM_A.Tests
         public static void Set(Form1 form, string name, object value)
         {
             typeof(Form1).GetField(name, Hidden).SetValue(form, value);
+        }
+
+        public static string Cell(Form1 form, int row, int column)
+        {
+            return Do(() => Convert.ToString(Get<DataGridView>(form, "dataGridView1").Rows[row].Cells[column].Value));
+        }
+
+        public static int Rows(Form1 form)
+        {
+            return Do(() => Get<DataGridView>(form, "dataGridView1").Rows.Count);
+        }
+
+        /// <summary>Clicks a row of the grid (0-based), as the mouse does.</summary>
+        public static void ClickRow(Form1 form, int row)
+        {
+            Raise(Get<DataGridView>(form, "dataGridView1"), "OnCellClick", new DataGridViewCellEventArgs(1, row));
+        }
+
+        public static void Click(Form1 form, string name)
+        {
+            object item = typeof(Form1).GetField(name, Hidden).GetValue(form);
+            if (item is ToolStripItem)
+                Do(() => ((ToolStripItem)item).PerformClick());
+            else if (item is Button)
+                Do(() => ((Button)item).PerformClick());
+            else
+                Raise((Control)item, "OnClick", EventArgs.Empty);
         }
 
         /// <summary>Raises an event of a control the way the control itself does.</summary>
@@ -121,9 +158,10 @@ namespace COM_A.Tests
                     Messages.Add((string)f.GetType().GetField("msgbox_text", Hidden).GetValue(f));
                     Button[] buttons = ((Button[])f.GetType().GetField("buttons", Hidden).GetValue(f)).Where(b => b != null).ToArray();
                     DialogResult answer = Answers.Count > 0 && Answers.Peek() is DialogResult ? (DialogResult)Answers.Dequeue() : DialogResult.None;
-                    Button button = buttons.FirstOrDefault(b => b.DialogResult == answer)
-                        ?? buttons.FirstOrDefault(b => b.DialogResult == DialogResult.OK)
-                        ?? buttons.First(b => b.DialogResult == DialogResult.Yes);
+                    // Mono's buttons are told apart by their texts: "OK", "Yes", "No", ...
+                    Button button = buttons.FirstOrDefault(b => b.Text == answer.ToString())
+                        ?? buttons.FirstOrDefault(b => b.Text == "OK")
+                        ?? buttons.First(b => b.Text == "Yes");
                     button.PerformClick();
                 }
                 else if (type == "DialogForm")
