@@ -235,7 +235,7 @@ namespace COM_A
 
             if (rowSelectdindex > 0)
             {
-                if (judgecharsizecond(gridviewdt.Rows[rowSelectdindex - 1][1].ToString(), Convert.ToByte(cmbFont.SelectedIndex + 48)) == 1)
+                if (judgecharsizecond(gridviewdt.Rows[rowSelectdindex - 1][1].ToString(), Convert.ToByte(cmbFont.SelectedIndex == 0 ? 'A' : cmbFont.SelectedIndex + 48)) == 1)
                 {
                     DispTipsInContextPage(1);
                 }

@@ -95,5 +95,22 @@ namespace COM_A.Tests
                 Ui.Close(form);
             }
         }
+
+        [Fact]
+        public void AutomaticSizeIsSmallerForALongerText()
+        {
+            using (Printer printer = new Printer())
+            {
+                Form1 form = printer.Connect();
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 0);
+                Ui.Type(Ui.Get<TextBox>(form, "tbInLine1"), "AB");
+                Ui.Type(Ui.Get<TextBox>(form, "tbInLine1"), "ABCDEFGHIJ");
+                Assert.Equal("Автоматический", Ui.Cell(form, 1, 5));
+                Ui.Click(form, "btnPrint");
+                Assert.True(printer.WaitForFrame("end"));
+                Assert.Contains("row 1 size=4 length=25 decoration=1 direction=1", printer.Frames());
+                Assert.Contains("row 2 size=1 length=25 decoration=1 direction=1", printer.Frames());
+            }
+        }
     }
 }
