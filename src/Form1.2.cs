@@ -484,12 +484,13 @@ namespace COM_A
             dialog.FilterIndex = 1;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
+                // The controls are reset while the old rows are still there for their handlers.
+                ClrInterface2();
                 // gridviewdt and dataGridView1 are matched by row index, so both are cleared
                 // together.
                 gridviewdt.Rows.Clear(); 
                 dataGridView1.Rows.Clear();
                 rowSelectdindex = 1;
-                ClrInterface2();
                 string filename = dialog.FileName;
                 DataTable BMTable = ImportFromExcel(filename, "", 0);
                 int r = BMTable.Rows.Count;

@@ -98,10 +98,12 @@ namespace COM_A.Tests
             return Do(() => Get<DataGridView>(form, "dataGridView1").Rows.Count);
         }
 
-        /// <summary>Clicks a row of the grid (0-based), as the mouse does.</summary>
+        /// <summary>Clicks a row of the grid (0-based), as the mouse does: it selects the row alone.</summary>
         public static void ClickRow(Form1 form, int row)
         {
-            Raise(Get<DataGridView>(form, "dataGridView1"), "OnCellClick", new DataGridViewCellEventArgs(1, row));
+            DataGridView grid = Get<DataGridView>(form, "dataGridView1");
+            Do(() => { grid.ClearSelection(); grid.Rows[row].Selected = true; });
+            Raise(grid, "OnCellClick", new DataGridViewCellEventArgs(1, row));
         }
 
         public static void Click(Form1 form, string name)
@@ -162,7 +164,7 @@ namespace COM_A.Tests
                     Button button = buttons.FirstOrDefault(b => b.Text == answer.ToString())
                         ?? buttons.FirstOrDefault(b => b.Text == "OK")
                         ?? buttons.First(b => b.Text == "Yes");
-                    button.PerformClick();
+                    Later(() => button.PerformClick());
                 }
                 else if (type == "DialogForm")
                 {
@@ -174,14 +176,21 @@ namespace COM_A.Tests
                     }
                     ComboBox name = AllControls(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                     name.Text = path;
-                    ((Button)f.AcceptButton).PerformClick();
+                    Later(() => ((Button)f.AcceptButton).PerformClick());
                 }
                 else if (Answers.Count > 0 && Answers.Peek() is Action<Form>)
                 {
-                    ((Action<Form>)Answers.Dequeue())(f);
+                    Action<Form> answer = (Action<Form>)Answers.Dequeue();
+                    Later(() => answer(f));
                 }
             }
             handled.RemoveWhere(f => f.IsDisposed || !f.Visible);
+        }
+
+        // Answers after the timer tick returns, since a dialog opened by the answer needs the timer.
+        static void Later(Action answer)
+        {
+            host.BeginInvoke(answer);
         }
 
         public static IEnumerable<Control> AllControls(Control parent)
