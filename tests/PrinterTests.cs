@@ -105,9 +105,13 @@ namespace COM_A.Tests
                 AddCounterMarker(form, "N", 4, "1", "2");
                 Ui.Type(Ui.Get<TextBox>(form, "tbInLine1"), "CD");
 
+                // On material W2 the label chip answers too, and the material state follows it.
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbMaterial").SelectedIndex = 4);
                 Ui.Do(() => Ui.Get<NumericUpDown>(form, "nUDCopy").Value = 2);
                 Ui.Click(form, "btnPrint");
                 Assert.True(printer.WaitForFrame("end"));
+                Assert.Equal(new[] { "chip-state material2=1", "  answer 0x88", "  answer 0x8C", "material-state ribbon=2 ribbon-rest=80 label=2 label-rest=80" },
+                    printer.Frames().Skip(1).Take(4));
                 Assert.Equal(new[] { "AB", "N1", "N2", "CD", "AB", "N1", "N2", "CD" }, Texts(printer.Frames()));
 
                 int from = printer.Frames().Count;
