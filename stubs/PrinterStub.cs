@@ -3,8 +3,9 @@
 //   socat PTY,link=/dev/ttyUSB9,raw,echo=0 EXEC:"mono PrinterStub.exe --log printer.log"
 // It reads the program's frames on stdin, answers on stdout as the printer does, and logs each
 // frame it takes, decoded, one line a frame. Its answers stand at least 250 ms apart. While a job
-// runs (from its 0x82 answer to the end or abort frame) it takes no new chip-state request, as
-// the program repeats that request when the answers come later than 500 ms.
+// is under way (from its chip-state request to the end or abort frame, or to a 0x82 answer that
+// refuses it) it takes no new chip-state request, as the program repeats that request when the
+// answers come later than 500 ms.
 // Options: --log FILE, --lid-open, --no-material, --fault CODE (answers the first print-data
 // frame with 0x87 and this fault code), --ribbon-out (answers it with 0x8D).
 using System;
@@ -21,7 +22,7 @@ static class PrinterStub
     static bool lidOpen, noMaterial, ribbonOut;
     static int fault = -1;
     static int dataFrames;
-    static bool jobRunning;
+    static bool jobUnderWay;
 
     static int Main(string[] args)
     {
@@ -76,12 +77,13 @@ static class PrinterStub
                 break;
             case 0x30:
                 f = Read(3);
-                if (jobRunning)
+                if (jobUnderWay)
                 {
-                    log.WriteLine("chip-state (not answered, a job runs)");
+                    log.WriteLine("chip-state (not answered, a job is under way)");
                     break;
                 }
                 log.WriteLine("chip-state material2=" + f[0]);
+                jobUnderWay = true;
                 Answer(0x88, ChipRecord());
                 if (f[0] == 1)
                     Answer(0x8C, ChipRecord());
@@ -89,18 +91,18 @@ static class PrinterStub
             case 0x03:
                 Read(4);
                 log.WriteLine("end");
-                jobRunning = false;
+                jobUnderWay = false;
                 break;
             case 0x04:
                 Read(4);
                 log.WriteLine("abort");
-                jobRunning = false;
+                jobUnderWay = false;
                 break;
             case 0x05:
                 f = Read(6);
                 log.WriteLine("material-state ribbon=" + f[0] + " ribbon-rest=" + f[1] + " label=" + f[2] + " label-rest=" + f[3]);
                 Answer(0x82, (byte)(lidOpen ? 0 : 1), (byte)(noMaterial ? 0 : 1), 0, 0);
-                jobRunning = !lidOpen && !noMaterial;
+                jobUnderWay = !lidOpen && !noMaterial;
                 dataFrames = 0;
                 break;
             case 0x06:

@@ -10,6 +10,8 @@ dotnet build "$here/PrinterStub.csproj" -nologo -v q
 gcc -shared -fPIC -o "$here/bin/ptyioctl.so" "$here/ptyioctl.c" -ldl
 out="$here/bin/Debug/net48"
 port=${PRINTER_PORT:-/dev/ttyUSB9}
+# A link left by a stand-in that was killed would keep socat from making a new one.
+if [ -L "$port" ]; then rm -f "$port"; fi
 printer="mono $out/PrinterStub.exe --log $here/bin/printer.log"
 [ $# -eq 0 ] || printer="$printer $*"
 socat PTY,link="$port",raw,echo=0 EXEC:"$printer" &
