@@ -18,18 +18,6 @@ namespace COM_A.Tests
             return Enumerable.Range(0, Ui.Rows(form)).Select(r => Ui.Cell(form, r, column)).ToArray();
         }
 
-        static Action<Form> CounterDialog(int type, string start, string end)
-        {
-            return dialog =>
-            {
-                Ui.AllControls(dialog).OfType<ComboBox>().Single().SelectedIndex = type - 1;
-                TextBox[] values = Ui.AllControls(dialog).OfType<TextBox>().ToArray();
-                values[0].Text = start;
-                values[1].Text = end;
-                ((InputSN)dialog).btnInsert.PerformClick();
-            };
-        }
-
         [Fact]
         public void MarkersTakeScriptsSpecialCharactersAndACounter()
         {
@@ -54,8 +42,8 @@ namespace COM_A.Tests
                 // A counter whose start is past its end is refused by the dialog.
                 Ui.Answers.Enqueue((Action<Form>)(dialog =>
                 {
-                    CounterDialog(1, "D", "B")(dialog);
-                    CounterDialog(1, "B", "D")(dialog);
+                    Ui.CounterDialog(1, "D", "B")(dialog);
+                    Ui.CounterDialog(1, "B", "D")(dialog);
                 }));
                 Ui.Click(form, "btnSN");
                 Assert.Equal(new[] { "Неверное начальное или конечное значение счётчика!" }, Ui.Messages);
@@ -211,7 +199,7 @@ namespace COM_A.Tests
                 Ui.ClickRow(form, 1);
                 Ui.Do(() => Ui.Get<NumericUpDown>(form, "tbRepeat").Value = 5);
                 Ui.Do(() => Ui.Get<TextBox>(form, "tbInLine1").SelectionStart = 1);
-                Ui.Answers.Enqueue(CounterDialog(4, "1", "9"));
+                Ui.Answers.Enqueue(Ui.CounterDialog(4, "1", "9"));
                 Ui.Click(form, "btnSN");
                 Ui.Type(Ui.Get<TextBox>(form, "tbInLine1"), "");
                 Assert.Equal("B№", Ui.Cell(form, 1, 1));

@@ -11,14 +11,7 @@ namespace COM_A.Tests
         {
             TextBox line1 = Ui.Get<TextBox>(form, "tbInLine1");
             Ui.Type(line1, text, false);
-            Ui.Answers.Enqueue((Action<Form>)(dialog =>
-            {
-                Ui.AllControls(dialog).OfType<ComboBox>().Single().SelectedIndex = type - 1;
-                TextBox[] values = Ui.AllControls(dialog).OfType<TextBox>().ToArray();
-                values[0].Text = start;
-                values[1].Text = end;
-                ((InputSN)dialog).btnInsert.PerformClick();
-            }));
+            Ui.Answers.Enqueue(Ui.CounterDialog(type, start, end));
             Ui.Click(form, "btnSN");
             Ui.Type(line1, "");
         }

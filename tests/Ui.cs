@@ -117,6 +117,19 @@ namespace COM_A.Tests
                 Raise((Control)item, "OnClick", EventArgs.Empty);
         }
 
+        /// <summary>An answer for the counter dialog: its type, first and last value, then its button.</summary>
+        public static Action<Form> CounterDialog(int type, string start, string end)
+        {
+            return dialog =>
+            {
+                AllControls(dialog).OfType<ComboBox>().Single().SelectedIndex = type - 1;
+                TextBox[] values = AllControls(dialog).OfType<TextBox>().ToArray();
+                values[0].Text = start;
+                values[1].Text = end;
+                ((InputSN)dialog).btnInsert.PerformClick();
+            };
+        }
+
         /// <summary>Raises an event of a control the way the control itself does.</summary>
         public static void Raise(Control control, string onEvent, EventArgs e)
         {
