@@ -7,12 +7,6 @@ namespace COM_A.Tests
 {
     public class EditingTests
     {
-        static void Add(Form1 form, params string[] markers)
-        {
-            foreach (string m in markers)
-                Ui.Type(Ui.Get<TextBox>(form, "tbInLine1"), m);
-        }
-
         static string[] Column(Form1 form, int column)
         {
             return Enumerable.Range(0, Ui.Rows(form)).Select(r => Ui.Cell(form, r, column)).ToArray();
@@ -52,7 +46,7 @@ namespace COM_A.Tests
                 Assert.Equal("M↖2↙3\u2126\u00B5№", Ui.Cell(form, 0, 1));
                 Assert.Equal("Нет счётчика", Ui.Do(() => Ui.Get<TextBox>(form, "tbDispSN").Text));
 
-                Add(form, "X");
+                Ui.Add(form, "X");
                 Ui.ClickRow(form, 0);
                 Assert.Equal("M↖2↙3\u2126\u00B5№", Ui.Do(() => line1.Text));
                 Assert.Equal(new[] { "Заглавные буквы", "B", "D" }, Ui.Do(() => new[]
@@ -106,7 +100,7 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
-                Add(form, "A", "B", "C");
+                Ui.Add(form, "A", "B", "C");
                 Ui.ClickRow(form, 1);
                 Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 3);
                 NumericUpDown repeat = Ui.Get<NumericUpDown>(form, "tbRepeat");
@@ -158,7 +152,7 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
-                Add(form, "A");
+                Ui.Add(form, "A");
                 Ui.ClickRow(form, 0);
                 Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 5);
                 ComboBox material = Ui.Get<ComboBox>(form, "cmbMaterial");
@@ -195,7 +189,7 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
-                Add(form, "A", "B", "C");
+                Ui.Add(form, "A", "B", "C");
                 Ui.ClickRow(form, 1);
                 Ui.Do(() => Ui.Get<NumericUpDown>(form, "tbRepeat").Value = 5);
                 Ui.Do(() => Ui.Get<TextBox>(form, "tbInLine1").SelectionStart = 1);

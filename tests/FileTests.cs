@@ -19,12 +19,6 @@ namespace COM_A.Tests
             return path;
         }
 
-        static void Add(Form1 form, params string[] markers)
-        {
-            foreach (string m in markers)
-                Ui.Type(Ui.Get<TextBox>(form, "tbInLine1"), m);
-        }
-
         [Fact]
         public void SaveAndOpenKeepEveryRowSettingAndCounter()
         {
@@ -32,7 +26,7 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
-                Add(form, "AB", "CD");
+                Ui.Add(form, "AB", "CD");
                 Ui.ClickRow(form, 1);
                 Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 3);
                 Ui.Do(() => Ui.Get<NumericUpDown>(form, "tbSegLen").Value = 40);
@@ -84,7 +78,7 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
-                Add(form, "AB");
+                Ui.Add(form, "AB");
                 Ui.Answers.Enqueue(DialogResult.Cancel);
                 Ui.Click(form, "btnNew");
                 Assert.Equal(new[] { "Файл изменён, сохранить его?" }, Ui.Messages);
@@ -146,7 +140,7 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
-                Add(form, "AB", "CD");
+                Ui.Add(form, "AB", "CD");
                 foreach (string ext in new[] { "xls", "xlsx" })
                 {
                     string path = NewPath("export." + ext);

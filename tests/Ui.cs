@@ -149,6 +149,13 @@ namespace COM_A.Tests
             }
         }
 
+        /// <summary>Types each marker into line 1 and presses Enter.</summary>
+        public static void Add(Form1 form, params string[] markers)
+        {
+            foreach (string m in markers)
+                Type(Get<TextBox>(form, "tbInLine1"), m);
+        }
+
         public static bool WaitFor(Func<bool> condition, int seconds = 20)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
