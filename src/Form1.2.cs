@@ -390,10 +390,11 @@ namespace COM_A
                                 }
                             }
                             // A character not found in aChars is taken from its GB2312 bytes. Two
-                            // bytes are read, in step with the length counted above.
+                            // bytes are read, in step with the length counted above; a character
+                            // GB2312 lacks becomes the two-byte '？'.
                             if (n >= aChars.Length)
                             {
-                                Byte[] byteArray = Encoding.GetEncoding("GB2312").GetBytes(str.Substring(j, 1));
+                                Byte[] byteArray = Encoding.GetEncoding("GB2312", new EncoderReplacementFallback("？"), DecoderFallback.ReplacementFallback).GetBytes(str.Substring(j, 1));
                                 InputBuf[i + 1, m++] = byteArray[0];
                                 InputBuf[i + 1, m] = byteArray[1];
                                 m++;
@@ -625,7 +626,7 @@ namespace COM_A
                 IRow row = (HSSFRow)rows.Current;
                 for (int i = row.FirstCellNum; i < row.LastCellNum; i++)
                 {
-                    if (row.GetCell(i).ToString() != "")
+                    if (Convert.ToString(row.GetCell(i)) != "")
                     {
                         start = true;
                         Startcell = i;
@@ -650,9 +651,9 @@ namespace COM_A
                 for (int lastrow = StartRow; lastrow <= sheet.LastRowNum; lastrow++)
                 {
                     IRow row = sheet.GetRow(lastrow);
-                    ICell lastCell = row.GetCell(Startcell);
+                    ICell lastCell = row == null ? null : row.GetCell(Startcell);
                     string lastCell1 = GetCellValue(lastCell);
-                    if (row == null && !string.IsNullOrEmpty(row.Cells[Startcell].StringCellValue))
+                    if (row == null && !string.IsNullOrEmpty(lastCell1))
                     {
                         break;
                     }
@@ -859,9 +860,9 @@ namespace COM_A
                     tbInLine1.Text = "";
                     Line1Len = 0;
                     Line1TB = "";
-                    InputSNTypes[1] = 0;
-                    InputStartSns[1]  =0;
-                    InputEndSns[1]=0;
+                    InputSNTypes[rowSelectdindex] = 0;
+                    InputStartSns[rowSelectdindex]  =0;
+                    InputEndSns[rowSelectdindex]=0;
                     tbSN1.Text = "";
                     tbSN2.Text = "";
                 }

@@ -307,7 +307,7 @@ namespace COM_A
 
         private void cmbDir_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (rowSelectdindex > -1)
+            if (rowSelectdindex > 0)
             {
                 if (cmbDir.SelectedIndex == 1)
                 {
@@ -342,7 +342,7 @@ namespace COM_A
 
         private void cmbDecorate_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (rowSelectdindex > -1)
+            if (rowSelectdindex > 0)
             {
                 // Decorate modes are stored as index + 1, so 1 is normal and 2 is underline.
                 DecorateModes[rowSelectdindex] =Convert.ToByte((int)(cmbDecorate.SelectedIndex + 1));
@@ -379,7 +379,7 @@ namespace COM_A
                 {
                     dataGridView1.Rows.Add();
                     gridviewdt.Rows.Add();
-                    int count = dataGridView1.Rows.Count;
+                    int count = gridviewdt.Rows.Count;
                     // Rows are copied from the bottom up, so each row is moved before the row
                     // above overwrites it. Data table rows are 0-based and the attribute arrays
                     // 1-based, hence the offset i + 1 versus i + 2.
@@ -437,15 +437,16 @@ namespace COM_A
             nUDCopy.Value = 1;
             tbRepeat.Value = 1;
             cmbFont2.SelectedIndex = 0;
+            // The font is reset before the material and the job counts as empty, so the material
+            // check runs against the new font alone.
+            cmbFont.SelectedIndex = 4;
+            LastRow = 0;
             cmbMaterial.SelectedIndex = 1;
             cmbCut.SelectedIndex = 0;
             cmbDensity.SelectedIndex = 3;
             cmbFontGap.Value = 8;
             cbAutoSeg.Checked = false;
             tbSegLen.Text = "25";
-            // The font is reset after the material here, so the material check runs against
-            // whatever font was selected before.
-            cmbFont.SelectedIndex = 4;
             cmbDir.SelectedIndex = 0;
             cmbDecorate.SelectedIndex = 0;
             cmbArrange.SelectedIndex = 0;
@@ -513,9 +514,8 @@ namespace COM_A
                             tbInLine1.Text = "";
                             tbInLine2.Text = "";
                             NewFirstLine();
+                            ClrInterface();
                         }
-                        // This runs whether or not the save succeeded.
-                        ClrInterface();
                         break;
                     case DialogResult.No:
                         gridviewdt.Rows.Clear();
@@ -547,6 +547,7 @@ namespace COM_A
                 tbInLine1.SelectionStart = pos + SpecialChar.Length;
                 tbInLine1.Focus();
             }
+            frm.Dispose();
         }
 
         private bool btnSaveFile(string openFileName)
@@ -566,9 +567,8 @@ namespace COM_A
                 sFile.Title = "Сохранить";
                 if (sFile.ShowDialog() == DialogResult.OK)
                 {
-                    // This assigns the parameter, which hides the field of the same name. The
-                    // form's openFileName keeps its old value after a save through the dialog.
-                    openFileName = sFile.FileName;
+                    // The form keeps the chosen name, so later saves skip the dialog.
+                    this.openFileName = sFile.FileName;
                     myStream = sFile.OpenFile();
                 }
                 else
@@ -677,6 +677,7 @@ namespace COM_A
                         }
                         else if (ConnectBZ == 1)
                         {
+                            if (btnConn.Image != null) btnConn.Image.Dispose();
                             btnConn.Image = System.Drawing.Image.FromFile("con1.png");
                             btnConn.Text = "Выкл. USB";
                             DispCommNormal();

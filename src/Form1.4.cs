@@ -98,6 +98,7 @@ namespace COM_A
                 this.tbInLine1.SelectionStart = tempselectionstart + tempspecialchar.Length;
                 this.tbInLine1.Focus();
             }
+            form.Dispose();
 
 
         }
@@ -319,7 +320,7 @@ namespace COM_A
                 }
                 else
                 {
-                    if (rowSelectdindex > -1)
+                    if (rowSelectdindex > 0)
                     {
                         // A length of 0 means automatic.
                         SegLens[rowSelectdindex] = (byte)0;
@@ -332,7 +333,7 @@ namespace COM_A
                     }
                 }
             }
-            else
+            else if (rowSelectdindex > 0)
             {
                 // In horizontal mode only the first line is checked. In vertical mode both lines
                 // are checked.
@@ -425,7 +426,7 @@ namespace COM_A
         {
             if (!this.cbAutoSeg.Checked)
             {
-                if (rowSelectdindex > -1)
+                if (rowSelectdindex > 0)
                 {
                     if (cmbDir.SelectedIndex == 0)
                     {
@@ -477,7 +478,7 @@ namespace COM_A
 
         private void tbRepeat_ValueChanged(object sender, EventArgs e)
         {
-            if (rowSelectdindex > -1)
+            if (rowSelectdindex > 0)
             {
                 // Stores the repeat count even when the grid is empty. The grid is updated only
                 // when it has rows.
@@ -541,6 +542,16 @@ namespace COM_A
                 strline = sr.ReadLine();
                 while (strline != "Text")
                 {
+                    // A file without the "Text" line is no job file: a fresh first line is made.
+                    if (strline == null)
+                    {
+                        MessageBox.Show("Неправильный формат файла!", "Советы", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        sr.Close();
+                        openFileName = "";
+                        rowSelectdindex = 1;
+                        this.NewFirstLine();
+                        return;
+                    }
                     strline = sr.ReadLine();
                 }
 
@@ -576,6 +587,7 @@ namespace COM_A
                     sr.Close();
                     myStream.Close();
                     openFileName = "";
+                    rowSelectdindex = 1;
                     this.NewFirstLine();
                 }
                 else
@@ -755,7 +767,7 @@ namespace COM_A
         /// </summary>
         private ushort getLineIndex(ushort printline, short printtype, ushort inputline)
         {
-            ushort totalline, templineindex; int tempnum1 = 0, tempnum2 = 0; byte tempnums;
+            ushort totalline, templineindex; int tempnum1 = 0, tempnum2 = 0; int tempnums;
 
             // Printed numbers wrap around the total from ReplaceSegmentBySN. With a total of 7,
             // printline 9 becomes 2. ReplaceSegmentBySN must have run first and left a non-zero
@@ -796,13 +808,11 @@ namespace COM_A
 						{
 							if (InputSNTypes[templineindex] == 1 || InputSNTypes[templineindex] == 2)
 							{
-								// The count is cast to byte, so a range wider than 255 values
-								// wraps: a range of 300 counts as 44.
-								tempnums = (byte)(InputEndSns[templineindex] - InputStartSns[templineindex] + 1);
+								tempnums = InputEndSns[templineindex] - InputStartSns[templineindex] + 1;
 							}
 							else if (InputSNTypes[templineindex] == 3 || InputSNTypes[templineindex] == 4)
 							{
-								tempnums = (byte)(InputEndSns[templineindex] - InputStartSns[templineindex] + 1);
+								tempnums = InputEndSns[templineindex] - InputStartSns[templineindex] + 1;
 							}
 
 							tempnum1 += tempnums * REPEATNUM[templineindex];

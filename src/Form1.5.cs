@@ -38,6 +38,7 @@ namespace COM_A
                 if (serialPort1.IsOpen) serialPort1.Close();
                 // The path is relative to the working directory. A missing file throws
                 // FileNotFoundException.
+                if (btnConn.Image != null) btnConn.Image.Dispose();
                 btnConn.Image = Image.FromFile("con2.png");
                 btnConn.Text = "Вкл. USB";
                 lblDisp.Text = "Оффлайн";
@@ -123,7 +124,7 @@ namespace COM_A
                     {
                         continue;
                     }
-                    else if ((CurrentInputBuf[jj] >= 0xb0 && CurrentInputBuf[jj] <= 0xf7 && CurrentInputBuf[jj] >= 0xa1) || CurrentInputBuf[jj] == 0x80)
+                    else if ((CurrentInputBuf[item + jj] >= 0xb0 && CurrentInputBuf[item + jj] <= 0xf7 && CurrentInputBuf[item + jj] >= 0xa1) || CurrentInputBuf[item + jj] == 0x80)
                     {
                         jj++;
                         item2++;
@@ -133,7 +134,7 @@ namespace COM_A
                     {
                         item2++;
                         if (printdirection == 1)
-                            B2totallen = B2totallen + getLetterWidth(FontOption, charsize, CurrentInputBuf[jj]);
+                            B2totallen = B2totallen + getLetterWidth(FontOption, charsize, CurrentInputBuf[item + jj]);
                         else
                             B2totallen = B2totallen + CH_HXZX[charsize - 49, 0];
                     }
@@ -320,7 +321,7 @@ namespace COM_A
                     {
                         continue;
                     }
-                    else if ((InputBuf[line, jj] >= 0xb0 && InputBuf[line, jj] <= 0xf7 && InputBuf[line, jj] >= 0xa1) || InputBuf[line, jj] == 0x80)
+                    else if ((InputBuf[line, item + jj] >= 0xb0 && InputBuf[line, item + jj] <= 0xf7 && InputBuf[line, item + jj] >= 0xa1) || InputBuf[line, item + jj] == 0x80)
                     {
                         jj++;
                         item2++;

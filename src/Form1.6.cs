@@ -804,6 +804,7 @@ namespace COM_A
                     FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
                     FileBook.Seek(i, SeekOrigin.Begin);
                     FileBook.Read(FontBuf2, 0, LEN);
+                    FileBook.Close();
                     if (order == 0x01)
                     {
                         ConvertASCIIZM(FontBuf2, xx, colnum, linenum);
@@ -971,6 +972,7 @@ namespace COM_A
                     FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
                     FileBook.Seek(offset, SeekOrigin.Begin);
                     FileBook.Read(FontBuf2, 0, LEN);
+                    FileBook.Close();
                     if (order == 0x01)
                     {
                         Convert866RUSSIAZM(FontBuf2, FontBuf2, xx, colnum, linenum);
@@ -1080,6 +1082,7 @@ namespace COM_A
             FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
             FileBook.Seek((int)temp, SeekOrigin.Begin);
             FileBook.Read(FontBuf2, 0, LEN);
+            FileBook.Close();
             if (order == 0x01)
                 ConvertHZZM(FontBuf2, xx, zk_num);
         }
@@ -1153,7 +1156,7 @@ namespace COM_A
             {
                 // A NUL character ends the scan before endpos.
                 if (content[i] == 0) break;
-                if (content[i] == 128)
+                if (content[i] == 128 || content[i] == 8598 || content[i] == 8601 || content[i] == 8470)
                 {
                     if (content[i] ==  8598 || content[i] ==  8601)
                     {
@@ -1221,7 +1224,7 @@ namespace COM_A
                         if (k >= aChars.Length)
                         {
                             //Get the widths from Chinese
-                            bytes = Encoding.GetEncoding("GB2312").GetBytes(content.Substring(i,1));
+                            bytes = Encoding.GetEncoding("GB2312", new EncoderReplacementFallback("？"), DecoderFallback.ReplacementFallback).GetBytes(content.Substring(i,1));
                             AircntInput = ANSI2866BM(bytes[1]);
                         }
                     }
@@ -1276,9 +1279,9 @@ namespace COM_A
                 comparevalue2++;
                 comparevalue1 += CH_HXZX[lineweight - 0x31, 0];
             }
-            else if (addletter> 128 || addletter < 128)
+            else if (addletter != '\0')
             {
-                // Any other added character is measured by its low 8 bits.
+                // Any other added character is measured by its low 8 bits; '\0' (Enter) adds none.
                 comparevalue2++;
                 if (contains_up_down == 1)
                 {

@@ -367,8 +367,13 @@ namespace COM_A
             }
             else
             {
+                // Backspace shortens Line2TB as the box shortens its text, as on line 1.
                 if (e.KeyChar == '\b')
+                {
+                    if (tbInLine2.Text.Length > 0)
+                        Line2TB = tbInLine2.Text.Substring(0, tbInLine2.Text.Length - 1);
                     return;
+                }
 
                 {
                     if (judgeinputcond(e.KeyChar, 0, tbInLine2.Text) == 1)//tbInLine2.Text:原来的内容，e.KeyChar:下一个键入的字符
@@ -435,9 +440,8 @@ namespace COM_A
             }
             else                                        //垂直方向打印
             {
-                // tcharn starts at 2 units, the cost of the added key. This is also added for '\0'
-                // on Enter.
-                int tcharn = 2, num;
+                // tcharn starts at 2 units, the cost of the added key, and at 0 for '\0' on Enter.
+                int tcharn = PS2_KeyCode == '\0' ? 0 : 2, num;
 
                 //"№"序列号，位数由用户配置
                 if (PS2_KeyCode == 0x2116)

@@ -203,6 +203,7 @@ namespace COM_A
                     if (comboBox1.Items.Count == 0)
                     {
                         DispCommError();
+                        asc.controllInitializeSize(this);
                         return;
                     }
                     else
@@ -296,12 +297,15 @@ namespace COM_A
             string stritem = (sender as ToolStripMenuItem).Text;
 
             string strGetText = Clipboard.GetText(TextDataFormat.Text);
-            if (strGetText == null)
+            if (string.IsNullOrEmpty(strGetText))
             {
                 MessageBox.Show("Буфер обмена пуст");
                 return;
             }
 
+            // A last line without CRLF is still a marker, followed by the blank entry row.
+            if (stritem == "Вставить одну строку" && !strGetText.EndsWith("\r\n"))
+                strGetText += "\r\n";
             // Only CRLF splits lines. Text with bare LF stays one line.
             string[] stringList = Regex.Split(strGetText, "\r\n", RegexOptions.IgnoreCase);
 
@@ -718,9 +722,10 @@ namespace COM_A
                     for (int i = 1; i < comboBox1.Items.Count; i++)
                     {
                         string serstr = (string)comboBox1.Items[i];
-                        if (serstr.CompareTo(serialPort1.PortName) > 0)
+                        if (serstr.Length > serialPort1.PortName.Length || serstr.Length == serialPort1.PortName.Length && serstr.CompareTo(serialPort1.PortName) > 0)
                             serialPort1.PortName = (string)comboBox1.Items[i];
                     }
+                    comboBox1.Text = serialPort1.PortName;
 
                     // 波特率
                     serialPort1.BaudRate = Convert.ToInt32(comboBox2.Text);
@@ -769,16 +774,18 @@ namespace COM_A
                 return;
 
             int bufferLen = serialPort1.BytesToRead;
+            // An earlier call may have read these bytes already; a lone byte waits for the rest.
+            if (bufferLen < 2)
+                return;
             byte[] buf = new byte[bufferLen];
 
             RcvCount += bufferLen;
 
             serialPort1.Read(buf, 0, bufferLen);
 
-            // Invoke runs CopeRcvData on the UI thread and waits for it. This worker thread stays
-            // blocked until CopeRcvData returns, including while any message box it opens is
-            // showing. Bytes that arrive meanwhile wait in the port buffer.
-            this.Invoke((EventHandler)(delegate
+            // BeginInvoke queues CopeRcvData for the UI thread without waiting, so closing the
+            // port from the UI never waits on this thread while it waits on the UI.
+            this.BeginInvoke((EventHandler)(delegate
             {
                 CopeRcvData(buf);
 
@@ -821,8 +828,8 @@ namespace COM_A
 
         private DialogResult PromptWindow(string str)
         {
-            // MessageBoxBZ is 1 only while the modal box is open. Replies handled through Invoke
-            // wait until it closes.
+            // MessageBoxBZ is 1 only while the modal box is open, and timer1 polls nothing
+            // meanwhile.
             MessageBoxBZ = 1;
             DialogResult result = MessageBox.Show(str, "Ошибка печати");
             MessageBoxBZ = 0;
@@ -1118,7 +1125,10 @@ namespace COM_A
                     else
                     {
                         if (ReadChipTimes < 8)
+                        {
                             RequestChipState();
+                            return 0;
+                        }
                         else
                         {
                             PromptWindow("Неправильная модель принтера!");

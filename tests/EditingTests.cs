@@ -137,6 +137,19 @@ namespace COM_A.Tests
                 Ui.Answers.Enqueue(DialogResult.Yes);
                 Ui.Click(form, "方向ToolStripMenuItem");
                 Assert.Equal(new[] { "Вертикальное", "Вертикальное", "Вертикальное", "Вертикальное" }, Column(form, 6));
+
+                // A click on the header selects no row, so the row settings change none.
+                string[][] rows = Enumerable.Range(0, 8).Select(c => Column(form, c)).ToArray();
+                // Mono's grid raises no CellClick for its header, so the handler is called as Windows' grid does.
+                Ui.Do(() => typeof(Form1).GetMethod("dataGridView1_CellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, new DataGridViewCellEventArgs(1, -1) }));
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbDir").SelectedIndex = 0);
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbDecorate").SelectedIndex = 1);
+                Ui.Click(form, "cbAutoSeg");
+                Ui.Click(form, "cbAutoSeg");
+                Ui.Do(() => Ui.Get<NumericUpDown>(form, "tbSegLen").Value = 30);
+                Ui.Do(() => repeat.Value = 9);
+                Assert.Equal(rows, Enumerable.Range(0, 8).Select(c => Column(form, c)).ToArray());
             }
             finally
             {
@@ -239,6 +252,12 @@ namespace COM_A.Tests
                 Assert.Equal(new[] { "5", "1", "1", "1" }, Column(form, 4));
                 Ui.ClickRow(form, 2);
                 Assert.Equal("Нет счётчика", Ui.Do(() => Ui.Get<TextBox>(form, "tbDispSN").Text));
+
+                // Deleting the last marker selects the blank row; the first row keeps its counter.
+                Ui.Click(form, "btnDelSeg");
+                Assert.Equal(new[] { "B№", "C", "" }, Column(form, 1));
+                Ui.ClickRow(form, 0);
+                Assert.Equal("SEQ 0-999", Ui.Do(() => Ui.Get<TextBox>(form, "tbDispSN").Text));
             }
             finally
             {
@@ -260,6 +279,16 @@ namespace COM_A.Tests
                 Ui.Do(() => Clipboard.SetText("B1\r\nB2"));
                 Ui.Click(form, "toolStripMenuItem2");
                 Assert.Equal(new[] { "B1", "B2", "", "" }, Column(form, 2));
+
+                // A last line without CRLF is a marker too.
+                Ui.Click(form, "toolStripMenuItem1");
+                Assert.Equal(new[] { "B1", "B2", "" }, Column(form, 1));
+
+                // An empty clipboard leaves the markers as they are.
+                Ui.Do(() => Clipboard.Clear());
+                Ui.Click(form, "toolStripMenuItem1");
+                Assert.Equal(new[] { "Буфер обмена пуст" }, Ui.Messages);
+                Assert.Equal(new[] { "B1", "B2", "" }, Column(form, 1));
             }
             finally
             {

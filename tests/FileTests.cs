@@ -26,6 +26,15 @@ namespace COM_A.Tests
             Form1 form = Ui.NewForm();
             try
             {
+                // A file without the "Text" line is refused and leaves a fresh first line.
+                string other = NewPath("other.pde");
+                File.WriteAllText(other, "AB,\r\n");
+                Ui.Add(form, "XY");
+                Ui.Answers.Enqueue(other);
+                Ui.Click(form, "btnOpen");
+                Assert.Equal(new[] { "Неправильный формат файла!" }, Ui.Messages);
+                Assert.Equal(1, Ui.Rows(form));
+
                 Ui.Add(form, "AB", "CD");
                 Ui.ClickRow(form, 1);
                 Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 3);
@@ -84,18 +93,22 @@ namespace COM_A.Tests
                 Assert.Equal(new[] { "Файл изменён, сохранить его?" }, Ui.Messages);
                 Assert.Equal(2, Ui.Rows(form));
 
+                // Yes, then no name: nothing is saved and the job stays.
+                Ui.Answers.Enqueue(DialogResult.Yes);
+                Ui.Click(form, "btnNew");
+                Assert.Equal(new[] { "AB", "" }, new[] { Ui.Cell(form, 0, 1), Ui.Cell(form, 1, 1) });
+
                 Ui.Answers.Enqueue(path);
                 Ui.Click(form, "btnSaveNew");
                 string[] lines = File.ReadAllLines(path);
                 Assert.Equal(new[] { "Text", "AB,", ",", "SegAttr", "1,25,52,1,1", "1,25,52,1,1", "SNAttr", "0,0,0", "0,0,0", "FileAttr", "1,1,1,8,52,1,1", "FileEND" }, lines);
 
-                // Save As keeps no name, so saving on New asks for one again.
-                string second = NewPath("new.pde");
+                // Save As keeps the name, so saving on New writes that file again.
+                Ui.Add(form, "CD");
                 Ui.Answers.Enqueue(DialogResult.Yes);
-                Ui.Answers.Enqueue(second);
                 Ui.Click(form, "btnNew");
                 Assert.Equal(1, Ui.Rows(form));
-                Assert.Equal("AB,", File.ReadAllLines(second)[1]);
+                Assert.Equal("CD,", File.ReadAllLines(path)[2]);
             }
             finally
             {
@@ -104,17 +117,19 @@ namespace COM_A.Tests
         }
 
         [Fact]
-        public void ImportTakesTwoColumnsAndStopsAtTheFirstEmptyRow()
+        public void ImportTakesTwoColumnsAndPassesOverEmptyRowsAndCells()
         {
             string path = NewPath("markers.xls");
             HSSFWorkbook book = new HSSFWorkbook();
             ISheet sheet = book.CreateSheet("1");
+            // Row 2 is empty, and the first row has a blank cell before an absent one.
             foreach (int r in new[] { 0, 1, 3 })
             {
                 IRow row = sheet.CreateRow(r);
-                row.CreateCell(0).SetCellValue("A" + r);
-                row.CreateCell(1).SetCellValue("B" + r);
+                row.CreateCell(2).SetCellValue("A" + r);
+                row.CreateCell(3).SetCellValue("B" + r);
             }
+            sheet.GetRow(0).CreateCell(0).SetCellValue("");
             using (FileStream stream = File.Create(path))
                 book.Write(stream);
 
@@ -124,8 +139,9 @@ namespace COM_A.Tests
                 Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 3);
                 Ui.Answers.Enqueue(path);
                 Ui.Click(form, "btnImport");
-                Assert.Equal(3, Ui.Rows(form));
-                Assert.Equal(new[] { "A0", "B0", "A1", "B1", "" }, new[] { Ui.Cell(form, 0, 1), Ui.Cell(form, 0, 2), Ui.Cell(form, 1, 1), Ui.Cell(form, 1, 2), Ui.Cell(form, 2, 1) });
+                Assert.Empty(Ui.Messages);
+                Assert.Equal(4, Ui.Rows(form));
+                Assert.Equal(new[] { "A0", "B0", "A1", "B1", "A3", "B3", "" }, new[] { Ui.Cell(form, 0, 1), Ui.Cell(form, 0, 2), Ui.Cell(form, 1, 1), Ui.Cell(form, 1, 2), Ui.Cell(form, 2, 1), Ui.Cell(form, 2, 2), Ui.Cell(form, 3, 1) });
                 Assert.Equal("4", Ui.Cell(form, 0, 5));
             }
             finally

@@ -83,12 +83,30 @@ namespace COM_A.Tests
                 Assert.Equal(new[] { "Длина маркера выходит за допустимые значения" }, Ui.Messages);
                 Assert.Equal(1, Ui.Rows(form));
 
-                // Enter measures the text with one more character, as a key typed at its end.
-                string shorter = kept.Substring(1);
-                Ui.Do(() => line1.Text = shorter);
+                // Enter keeps all that typing took, across and down the marker.
+                Ui.Do(() => line1.Text = kept);
                 Ui.Type(line1, "");
                 Assert.Equal(2, Ui.Rows(form));
-                Assert.Equal(shorter, Ui.Cell(form, 0, 1));
+                Assert.Equal(kept, Ui.Cell(form, 0, 1));
+                ComboBox dir = Ui.Get<ComboBox>(form, "cmbDir");
+                Ui.Do(() => dir.SelectedIndex = 1);
+                Ui.Type(line1, "ABCDE");
+                Assert.Equal(3, Ui.Rows(form));
+                Assert.Equal("ABCD", Ui.Cell(form, 1, 1));
+
+                // A counter takes the room of its digits, and a character GB2312 lacks is taken.
+                Ui.Do(() => dir.SelectedIndex = 0);
+                Ui.Type(line1, "N000WWWWWWWWWW", false);
+                string digit = Ui.Do(() => line1.Text);
+                Ui.Do(() => line1.Text = "");
+                Ui.Type(line1, "N", false);
+                Ui.Answers.Enqueue(Ui.CounterDialog(4, "1", "999"));
+                Ui.Click(form, "btnSN");
+                Ui.Type(line1, "WWWWWWWWWW", false);
+                Assert.Equal(digit.Replace("000", "№"), Ui.Do(() => line1.Text));
+                Ui.Do(() => line1.Text = "");
+                Ui.Type(line1, "Aі");
+                Assert.Equal("Aі", Ui.Cell(form, 2, 1));
             }
             finally
             {

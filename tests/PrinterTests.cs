@@ -119,14 +119,62 @@ namespace COM_A.Tests
         }
 
         [Fact]
+        public void TwoLineAndNonAsciiMarkersPrintWithTheirWidthsAndTheGlyphFileIsClosed()
+        {
+            using (Printer printer = new Printer())
+            {
+                Form1 form = printer.Connect();
+                TextBox line1 = Ui.Get<TextBox>(form, "tbInLine1");
+                TextBox line2 = Ui.Get<TextBox>(form, "tbInLine2");
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbMaterial").SelectedIndex = 5);
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont2").SelectedIndex = 1);
+                Ui.Type(line1, "WW");
+                Ui.Type(line1, "ii", false);
+                Ui.Type(line2, "WW");
+                Ui.Type(line1, "AЖ\u2126і");
+                Ui.Do(() => Ui.Get<ComboBox>(form, "cmbFont").SelectedIndex = 0);
+                foreach (string first in new[] { "W", "W\u2126" })
+                {
+                    Ui.Type(line1, first, false);
+                    Ui.Type(line2, "WWWWW");
+                }
+                Ui.Click(form, "btnPrint");
+                Assert.True(printer.WaitForFrame("end"));
+                string[] data = printer.Frames().Where(f => f.StartsWith("data ")).ToArray();
+                Assert.Equal(5, data.Length);
+                // The wider second line gives the length, and the automatic size, as it does
+                // beside a plain first line.
+                Assert.Equal(Length(data[0]), Length(data[1]));
+                string[] rows = printer.Frames().Where(f => f.StartsWith("row ")).ToArray();
+                Assert.Equal(rows[3].Substring(6), rows[4].Substring(6));
+                Assert.Equal(0, GlyphFileHandles());
+            }
+        }
+
+        static string Length(string dataFrame)
+        {
+            return dataFrame.Split(' ').Single(f => f.StartsWith("length="));
+        }
+
+        static int GlyphFileHandles()
+        {
+            System.Diagnostics.Process ls = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ls", "-l /proc/" + System.Diagnostics.Process.GetCurrentProcess().Id + "/fd")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = ls.StandardOutput.ReadToEnd();
+            ls.WaitForExit();
+            return output.Split('\n').Count(l => l.EndsWith("RUSSIA311"));
+        }
+
+        [Fact]
         public void StopEndsARunningJobWithTheEndFrame()
         {
             using (Printer printer = new Printer())
             {
                 Form1 form = printer.Connect();
-                AddCounterMarker(form, "N", 4, "1", "30");
+                AddCounterMarker(form, "N", 4, "1", "300");
                 Ui.Click(form, "btnPrint");
                 Assert.True(Ui.WaitFor(() => Texts(printer.Frames()).Length >= 2));
+                Assert.Contains("repeat copies=1 labels=300", printer.Frames());
                 Ui.Click(form, "btnStopPrint");
                 Assert.True(printer.WaitForFrame("end"));
                 Assert.InRange(Texts(printer.Frames()).Length, 2, 5);
