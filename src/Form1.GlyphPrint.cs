@@ -31,11 +31,11 @@ namespace COM_A
             {
                 if (letter >= (byte)'a' && letter <= (byte)'z')
                 {
-                    get_width = Airal[charsize - 0x31, letter - (byte)'a'];
+                    get_width = Arial[charsize - 0x31, letter - (byte)'a'];
                 }
                 else if (letter >= (byte)'A' && letter <= (byte)'Z')
                 {
-                    get_width = Airalupper[charsize - 0x31, letter - (byte)'A'];
+                    get_width = Arialupper[charsize - 0x31, letter - (byte)'A'];
                 }
                 else if (letter >= (byte)'0' && letter <= (byte)'9')
                 {
@@ -70,42 +70,42 @@ namespace COM_A
                 {
                     // The upper tables have 33 columns: 0xFF at 0, 0x81-0x85 at 1-5, 0xF0 at 6 and
                     // 0x86-0x9F at 7-32 (0x86 - 0x7F = 7). 0x80 has no column and measures 0.
-                    get_width = R_Airalupper[charsize - 0x31, letter - 0x80];
+                    get_width = R_Arialupper[charsize - 0x31, letter - 0x80];
                 }
                 else if (letter >= 0x86 && letter <= 0x9F)
                 {
-                    get_width = R_Airalupper[charsize - 0x31, letter - 0x7F];
+                    get_width = R_Arialupper[charsize - 0x31, letter - 0x7F];
                 }
                 else if (letter == 0xF0)
                 {
-                    get_width = R_Airalupper[charsize - 0x31, 6];
+                    get_width = R_Arialupper[charsize - 0x31, 6];
                 }
                 else if (letter == 0xFF)
                 {
-                    get_width = R_Airalupper[charsize - 0x31, 0];
+                    get_width = R_Arialupper[charsize - 0x31, 0];
                 }
                 else if (letter >= 0xa0 && letter <= 0xa5)
                 {
                     // The lower tables have 34 columns: 0xA0-0xA5 at 0-5, 0xF1 at 6, 0xA6-0xAF at
                     // 7-16, 0xE0-0xEF at 17-32 (0xE0 - 0xCF = 17) and 0xFC at 33. Bytes 0xB0-0xDF,
                     // and 0xF2-0xFE other than 0xFC, measure 0.
-                    get_width = R_Airal[charsize - 0x31, letter - 0xA0];
+                    get_width = R_Arial[charsize - 0x31, letter - 0xA0];
                 }
                 else if (letter >= 0xa6 && letter <= 0xaf)
                 {
-                    get_width = R_Airal[charsize - 0x31, letter - 0x9F];
+                    get_width = R_Arial[charsize - 0x31, letter - 0x9F];
                 }
                 else if (letter >= 0xe0 && letter <= 0xef)
                 {
-                    get_width = R_Airal[charsize - 0x31, letter - 0xCF];
+                    get_width = R_Arial[charsize - 0x31, letter - 0xCF];
                 }
                 else if (letter == 0xF1)
                 {
-                    get_width = R_Airal[charsize - 0x31, 6];
+                    get_width = R_Arial[charsize - 0x31, 6];
                 }
                 else if (letter == 0xFC)
                 {
-                    get_width = R_Airal[charsize - 0x31, 33];
+                    get_width = R_Arial[charsize - 0x31, 33];
                 }
                 return get_width;
             }
@@ -115,11 +115,11 @@ namespace COM_A
                 // new table must keep the same column order.
                 if (letter >= (byte)'a' && letter <= (byte)'z')
                 {
-                    get_width = Airalbd[charsize - 0x31, letter - (byte)'a'];
+                    get_width = Arialbd[charsize - 0x31, letter - (byte)'a'];
                 }
                 else if (letter >= (byte)'A' && letter <= (byte)'Z')
                 {
-                    get_width = Airalbdupper[charsize - 0x31, letter - (byte)'A'];
+                    get_width = Arialbdupper[charsize - 0x31, letter - (byte)'A'];
                 }
                 else if (letter >= (byte)'0' && letter <= (byte)'9')
                 {
@@ -147,39 +147,39 @@ namespace COM_A
                 }
                 else if (letter >= 0x81 && letter <= 0x85)
                 {
-                    get_width = R_Airalbdupper[charsize - 0x31, letter - 0x80];
+                    get_width = R_Arialbdupper[charsize - 0x31, letter - 0x80];
                 }
                 else if (letter >= 0x86 && letter <= 0x9F)
                 {
-                    get_width = R_Airalbdupper[charsize - 0x31, letter - 0x7F];
+                    get_width = R_Arialbdupper[charsize - 0x31, letter - 0x7F];
                 }
                 else if (letter == 0xF0)
                 {
-                    get_width = R_Airalbdupper[charsize - 0x31, 6];
+                    get_width = R_Arialbdupper[charsize - 0x31, 6];
                 }
                 else if (letter == 0xFF)
                 {
-                    get_width = R_Airalbdupper[charsize - 0x31, 0];
+                    get_width = R_Arialbdupper[charsize - 0x31, 0];
                 }
                 else if (letter >= 0xa0 && letter <= 0xa5)
                 {
-                    get_width = R_Airalbd[charsize - 0x31, letter - 0xA0];
+                    get_width = R_Arialbd[charsize - 0x31, letter - 0xA0];
                 }
                 else if (letter >= 0xa6 && letter <= 0xaf)
                 {
-                    get_width = R_Airalbd[charsize - 0x31, letter - 0x9F];
+                    get_width = R_Arialbd[charsize - 0x31, letter - 0x9F];
                 }
                 else if (letter >= 0xe0 && letter <= 0xef)
                 {
-                    get_width = R_Airalbd[charsize - 0x31, letter - 0xCF];
+                    get_width = R_Arialbd[charsize - 0x31, letter - 0xCF];
                 }
                 else if (letter == 0xF1)
                 {
-                    get_width = R_Airalbd[charsize - 0x31, 6];
+                    get_width = R_Arialbd[charsize - 0x31, 6];
                 }
                 else if (letter == 0xFC)
                 {
-                    get_width = R_Airalbd[charsize - 0x31, 33];
+                    get_width = R_Arialbd[charsize - 0x31, 33];
                 }
                 return get_width;
             }
