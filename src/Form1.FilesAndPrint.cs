@@ -371,7 +371,7 @@ namespace COM_A
                             else if (InputSNTypes[i + 1] == 2) InputBuf[i + 1, m++] = 6;//111
                             else if (InputSNTypes[i + 1] == 3) InputBuf[i + 1, m++] = 4; //001
                             else if (InputSNTypes[i + 1] == 4) InputBuf[i + 1, m++] = 3; //011
-                            else InputBuf[i + 1, m++] = (Byte)0xFC;//110
+                            else InputBuf[i + 1, m++] = 0xFC;//110
                         }
                         else if (cstr[j] >= 128)//出现不是Ascii字符
                         {
@@ -410,12 +410,12 @@ namespace COM_A
                 CharGap = (byte)cmbFontGap.Value;
                 Tx2Paras[2] = (Byte)HalfCutMode; 
                 Tx2Paras[3] = (Byte)ArrangeMode; 
-                Tx2Paras[4] = (Byte)CharGap; 
+                Tx2Paras[4] = CharGap; 
                 Tx2Paras[5] = (Byte)Density; 
-                Tx2Paras[6] = (Byte)Material; 
-                Tx2Paras[7] = (Byte)MaterialSize; 
-                Tx2Paras[8] = (Byte)FontOption; 
-                Tx2Paras[9] = (Byte)SizeRatio;
+                Tx2Paras[6] = Material; 
+                Tx2Paras[7] = MaterialSize; 
+                Tx2Paras[8] = FontOption; 
+                Tx2Paras[9] = SizeRatio;
                 // The parameter block goes out before the chip-state request. Only bytes 2 to 9
                 // are set here; the other bytes of the 12 sent keep whatever values they already
                 // hold.
@@ -453,9 +453,6 @@ namespace COM_A
                 {
                     RequestChipState();
                     await Task.Delay(500);
-                    if (RcvedBZ == false)
-                    {
-                    }
                 }
             }
             else
@@ -510,7 +507,6 @@ namespace COM_A
                         {
                             break;
                         }
-                        int Count = gridviewdt.Rows.Count;
                         dr = gridviewdt.NewRow();
                         dr[0] = i + 1;
                         dr[1] = BMTable.Rows[i][0].ToString();
@@ -528,7 +524,6 @@ namespace COM_A
                         dr[6] = PrintDirections[row];
                         dr[7] = DecorateModes[row];
                     }
-                    r = gridviewdt.Rows.Count;
                     // Every import ends with the trailing blank input row, which is then selected.
                     dataGridView1.Rows.Add(); //刷新一个空行
                     dr = gridviewdt.NewRow();
@@ -558,14 +553,10 @@ namespace COM_A
         public static DataTable ImportFromExcel(System.IO.Stream excelFileStream, string sheetName, int headerRowIndex, bool isCompatible)
         {
             IWorkbook workbook = CreateWorkbook(isCompatible, excelFileStream);
-            ISheet sheet = null;
-  
-            sheet = workbook.GetSheetAt(0);
+            ISheet sheet = workbook.GetSheetAt(0);
             DataTable data = GetDataTableFromSheet(sheet, headerRowIndex);
 
             excelFileStream.Close();
-            workbook = null;
-            sheet = null;
             return data;
         }
         /// <summary>
@@ -593,8 +584,7 @@ namespace COM_A
                 {
                     MessageBox.Show("Неправильный формат файла!", "Советы", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
-                DataTable dt = new DataTable();
-                return dt;
+                return new DataTable();
             }
         }
         private static IWorkbook CreateWorkbook(bool isCompatible, Stream stream)
@@ -666,8 +656,7 @@ namespace COM_A
                             if (row.GetCell(i) != null)
                             {
                                 ICell cell = row.GetCell(i);
-                                string ff = GetCellValue(cell);
-                                dataRow[col++] = ff.ToString();//赋值进行了显示了
+                                dataRow[col++] = GetCellValue(cell);//赋值进行了显示了
                             }
                         }
 
@@ -843,7 +832,7 @@ namespace COM_A
                 {
                     // Both the table and the view are renumbered from 1 so the number column stays
                     // in step with the array slots.
-                    gridviewdt.Rows[i][0] = Convert.ToInt32(i + 1).ToString(); //用int强制转换 
+                    gridviewdt.Rows[i][0] = (i + 1).ToString();
                 }
                 for (int i = 0; i < r; i++)
                 {
@@ -851,7 +840,7 @@ namespace COM_A
                     {
                         break;
                     }
-                    dataGridView1.Rows[i].Cells[0].Value = Convert.ToInt32(i + 1).ToString(); //用int强制转换 
+                    dataGridView1.Rows[i].Cells[0].Value = (i + 1).ToString();
                     dataGridView1.Rows[i].Selected = false;
                 }
                 dataGridView1.Rows[rowSelectdindex - 1].Selected = true;

@@ -402,9 +402,9 @@ namespace COM_A
                             continue;
                     }
                     if (PrintType == 3)
-                        this.getPrintLineInput((ushort)sum, (ushort)nUDStart.Value);
+                        this.getPrintLineInput(sum, (ushort)nUDStart.Value);
                     else
-                        this.getPrintLineInput((ushort)sum, 0x01);
+                        this.getPrintLineInput(sum, 0x01);
                     contains_two_line=ContainsTWOLINEChar(CurrentInputBuf,CurrentInputBufLen);
 
                     // 0x41 marks auto size. The result is an ASCII digit, so subtracting 0x30
@@ -580,7 +580,7 @@ namespace COM_A
                                 startadd2 = CH_HXZX[tempcharsize-1, 0];
                                 for (ii = 0; ii < startadd2; ii++)
                                 {
-                                    for (AircntInput = (short)(cntlines - (byte)0x01); AircntInput >= 0; AircntInput--)
+                                    for (AircntInput = (short)(cntlines - 1); AircntInput >= 0; AircntInput--)
                                         InputBufZFZM[++outindex + 1] = FontBuf2[ii * cntlines + AircntInput];
                                 }
                             }
@@ -689,7 +689,7 @@ namespace COM_A
                         for (j = 0; j < 8; j++)
                         {
                             temp = ((BK1FONT1[j + (cntline << 3), mm] >> (7 - i)) & 1);
-                            temp2 = (byte)(Convert.ToInt16(temp2) + (temp << j));
+                            temp2 = (byte)(temp2 + (temp << j));
                         }
                         p[pos + i + cols * cntline + 8 * mm] = temp2;
                     }
@@ -703,9 +703,7 @@ namespace COM_A
             short LEN1;
             short LEN = 0;
             short xx = 0;
-            
-            byte[] abc = new byte[1];
-            string aaa1 = "";
+
             ushort colnum = 0;
             ushort linenum = 0;
 
@@ -739,7 +737,6 @@ namespace COM_A
             switch (size)
             {
                 case 0x01:
-                    temp = temp;
                     LEN = 72;
                     colnum = 24;
                     linenum = 24;
@@ -794,11 +791,9 @@ namespace COM_A
             {
                 if (text[LEN1] >= 0x20 && text[LEN1] <= 0x7e)
                 {
-                    abc[0] = text[LEN1];
-                    aaa1 = System.Text.Encoding.ASCII.GetString(abc);
                     // The glyph offset is code x LEN + base. For example font 2, size 3, 'A' (65)
                     // gives 20954816 + 51200 + 65 x 200 = 21019016.
-                    i = Convert.ToInt32(text[LEN1] * LEN + temp);
+                    i = text[LEN1] * LEN + temp;
                     // The file is opened by relative name, so it resolves against the process's
                     // current directory.
                     FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
@@ -876,7 +871,7 @@ namespace COM_A
                             temp4 = ((BK1FONT1[i + (cntline << 3), cntfont2] >> (7 - j)) & 1);
                             mm += Convert.ToByte(temp4 << i);
                         }
-                        aa[pos + j + cols * cntline + 8 * cntfont2] = (byte)mm;
+                        aa[pos + j + cols * cntline + 8 * cntfont2] = mm;
                     }
                 }
             }
@@ -914,7 +909,6 @@ namespace COM_A
             switch (size)
             {
                 case 0x01:
-                    temp = temp;
                     LEN = 72;
                     colnum = 24;
                     linenum = 24;
@@ -1038,7 +1032,7 @@ namespace COM_A
             // Clears zk_num / 8 x zk_num bytes, which equals LEN for every listed size, for
             // example 24 / 8 x 24 = 72.
             for (i = 0; i < zk_num / 8 * zk_num; i++)
-                FontBuf2[i] = System.Convert.ToByte(0);
+                FontBuf2[i] = 0;
             // Each size block here is 94 glyphs long: 6768 = 94 x 72, 18800 - 6768 = 94 x 128, and
             // so on up to size 72. Size 16 starts at the same base as size 24. Any unlisted size
             // leaves LEN at 0, so nothing is read.

@@ -1,20 +1,7 @@
 using System;
 using System.Data;
-using System.Linq;
-using System.Net.Http;
 using System.Windows.Forms;
-using System.IO.Ports;
 using System.Threading;
-using System.Timers;
-using System.Data.SqlClient;
-using Timer = System.Threading.Timer;
-using NPOI.SS.Format;
-using NPOI.HPSF;
-using NPOI.SS.Util;
-using NPOI.HSSF.Util;
-using NPOI.HSSF.UserModel;
-using NPOI.HSSF;
-using System.Diagnostics;
 
 
 namespace COM_A
@@ -103,7 +90,7 @@ namespace COM_A
 
             // From here charsize holds the font height, not the size code. The interval is that
             // height but at least 0x39.
-            charsize = (byte)fontsizes[charsize - 0x31];
+            charsize = fontsizes[charsize - 0x31];
             var charinterval = charsize >= 0x39 ? charsize : 0x39;
 
             // Reset to 0 so its term adds nothing to the sums below.
@@ -261,7 +248,7 @@ namespace COM_A
             }
             else
             {
-                if (judgeinputcond((char)e.KeyChar, 0, tbInLine1.Text) == 1)//tbInLine1.Text:原来的内容，Convert.ToChar(e.KeyChar):下一个键入的字符，在这里判断是否符合要求
+                if (judgeinputcond(e.KeyChar, 0, tbInLine1.Text) == 1)//tbInLine1.Text:原来的内容，Convert.ToChar(e.KeyChar):下一个键入的字符，在这里判断是否符合要求
                 {
                     DispTipsInContextPage(1);//提示超限，无法继续输入
                     // Handled blocks the key. Except for 0x16 and key codes of 1000 or more, the
@@ -279,7 +266,7 @@ namespace COM_A
                     Line1TB = tbInLine1.Text + e.KeyChar;//当字符没达到超限时，可记下变化后的文本
                 }
 
-                Line1Len = (int)GetLineLen(Line1TB);//一旦获取了新刷新了的Line1TB文本，计算欲加入的字符数
+                Line1Len = GetLineLen(Line1TB);//一旦获取了新刷新了的Line1TB文本，计算欲加入的字符数
             }
         }
 
@@ -295,19 +282,16 @@ namespace COM_A
                 return false;
             }
 
-
+            if (judgeinputcond(KeyChar, 0, tbInLine1.Text) == 1)//tbInLine1.Text:原来的内容，Convert.ToChar(e.KeyChar):下一个键入的字符，在这里判断是否符合要求
             {
-                if (judgeinputcond(KeyChar, 0, tbInLine1.Text) == 1)//tbInLine1.Text:原来的内容，Convert.ToChar(e.KeyChar):下一个键入的字符，在这里判断是否符合要求
-                {
-                    DispTipsInContextPage(1);//提示超限，无法继续输入
-                    return false;
-                }
-                else
-                {
-                    Line1TB = tbInLine1.Text + KeyChar;//当字符没达到超限时，可记下变化后的文本
-                    return true;
-                }
-            }            
+                DispTipsInContextPage(1);//提示超限，无法继续输入
+                return false;
+            }
+            else
+            {
+                Line1TB = tbInLine1.Text + KeyChar;//当字符没达到超限时，可记下变化后的文本
+                return true;
+            }
         }
 
         private void tbInLine2_KeyPress(object sender, KeyPressEventArgs e)
@@ -375,27 +359,25 @@ namespace COM_A
                     return;
                 }
 
+                if (judgeinputcond(e.KeyChar, 0, tbInLine2.Text) == 1)//tbInLine2.Text:原来的内容，e.KeyChar:下一个键入的字符
                 {
-                    if (judgeinputcond(e.KeyChar, 0, tbInLine2.Text) == 1)//tbInLine2.Text:原来的内容，e.KeyChar:下一个键入的字符
+                    DispTipsInContextPage(1);//提示超限
+                    e.Handled = true;
+                    // Line2TB is null until a first key has been accepted, so nothing is
+                    // restored before that.
+                    if (Line2TB != null)
                     {
-                        DispTipsInContextPage(1);//提示超限
-                        e.Handled = true;
-                        // Line2TB is null until a first key has been accepted, so nothing is
-                        // restored before that.
-                        if (Line2TB != null)
-                        {
-                            tbInLine2.Text = Line2TB;//还原到前一个符合要求的内容
-                            tbInLine2.SelectionStart = Line2TB.Length;
-                        }
+                        tbInLine2.Text = Line2TB;//还原到前一个符合要求的内容
+                        tbInLine2.SelectionStart = Line2TB.Length;
                     }
-                    else
-                    {
-                        Line2TB = tbInLine2.Text + e.KeyChar;//当字符没达到超限时，可记下变化后的文本
-                    }
+                }
+                else
+                {
+                    Line2TB = tbInLine2.Text + e.KeyChar;//当字符没达到超限时，可记下变化后的文本
                 }
 
                 if (Line2TB != null)
-                    Line2Len = (int)GetLineLen(Line2TB);//一旦获取了新刷新了的Line2TB文本，计算欲加入的字符数
+                    Line2Len = GetLineLen(Line2TB);//一旦获取了新刷新了的Line2TB文本，计算欲加入的字符数
             }
         }
 
@@ -453,18 +435,19 @@ namespace COM_A
                     if (viwidth == 0x0004)
                     {
                         if (InputEndSns[rowSelectdindex] < 10)
-                            tcharn = (byte)tcharn;
+                        {
+                        }
                         else if (InputEndSns[rowSelectdindex] < 100)
                         {
-                            tcharn = (byte)(tcharn + 2);
+                            tcharn += 2;
                         }
                         else if (InputEndSns[rowSelectdindex] < 1000)
                         {
-                            tcharn = (byte)(tcharn + 4);
+                            tcharn += 4;
                         }
                     }
                     else if (viwidth == 0x0003)
-                        tcharn = (byte)(tcharn + 4);
+                        tcharn += 4;
                 }
 
                 num = GetCharsNum(content, (byte)content.Length) + tcharn;
@@ -488,7 +471,7 @@ namespace COM_A
         {
             byte consequence = 0;
             int charnums = GetCharsNum(content, (byte)content.Length);
-            if (charnums > (byte)CalCharsInVSeg4Line2((byte)rowSelectdindex, seglen))
+            if (charnums > CalCharsInVSeg4Line2((byte)rowSelectdindex, seglen))
                 consequence = 1;//如果字符位超限后则提示。
             return consequence;
         }
@@ -513,13 +496,13 @@ namespace COM_A
             // Auto size takes its count from the material table, minus 2.
             if (charsize == 0x41)
             {
-                charnum = (byte)CalCharNum4AutoCharSize(seglen, numarr);
+                charnum = CalCharNum4AutoCharSize(seglen, numarr);
                 charnum = (byte)(charnum - 2);
             }
             else
             {
                 charnum = 0;
-                charinterval = (byte)fontsizes[charsize - 0x31];//得到默认字符间距也就是字符自身高度
+                charinterval = fontsizes[charsize - 0x31];//得到默认字符间距也就是字符自身高度
 
                 // The height is the step per character. The larger of height and 0x39 is
                 // subtracted from the segment. The divisor is 0.078 here, against 0.083 for
@@ -531,21 +514,21 @@ namespace COM_A
                 {
                     if (SizeRatio == 1)//放大为1
                     {
-                        if ((charnum * charinterval + (charnum - 1) * CharGap) < (seglen / (double)0.078 - c))
+                        if ((charnum * charinterval + (charnum - 1) * CharGap) < (seglen / 0.078 - c))
                             charnum++;
                         else
                             break;
                     }
                     else if (SizeRatio == 2)
                     {
-                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.75) < (seglen / (double)0.078 - c))
+                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.75) < (seglen / 0.078 - c))
                             charnum++;
                         else
                             break;
                     }
                     else if (SizeRatio == 3)
                     {
-                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.5) < (seglen / (double)0.078 - c))
+                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.5) < (seglen / 0.078 - c))
                             charnum++;
                         else
                             break;
@@ -576,13 +559,13 @@ namespace COM_A
 
             if (charsize == 0x41)
             {
-                charnum = (byte)CalCharNum4AutoCharSize(seglen, numarr);
+                charnum = CalCharNum4AutoCharSize(seglen, numarr);
                 charnum = (byte)(charnum - 2);
             }
             else
             {
                 charnum = 0;
-                charinterval = (byte)fontsizes[charsize - 0x31];//得到默认字符间距也就是字符自身高度
+                charinterval = fontsizes[charsize - 0x31];//得到默认字符间距也就是字符自身高度
 
                 var c = charinterval;
                 if (charinterval < 0x39)
@@ -591,21 +574,21 @@ namespace COM_A
                 {
                     if (SizeRatio == 1)//放大为1
                     {
-                        if ((charnum * charinterval + (charnum - 1) * CharGap) < (seglen / (double)0.078 - c))
+                        if ((charnum * charinterval + (charnum - 1) * CharGap) < (seglen / 0.078 - c))
                             charnum++;
                         else
                             break;
                     }
                     else if (SizeRatio == 2)
                     {
-                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.75) < (seglen / (double)0.078 - c))
+                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.75) < (seglen / 0.078 - c))
                             charnum++;
                         else
                             break;
                     }
                     else if (SizeRatio == 3)
                     {
-                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.5) < (seglen / (double)0.078 - c))
+                        if (((charnum * charinterval + (charnum - 1) * CharGap) * 0.5) < (seglen / 0.078 - c))
                             charnum++;
                         else
                             break;

@@ -552,17 +552,17 @@ namespace COM_A
             {
                 if (MaterialSize == 0x31)
                 {
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                     if (length + 57 < segw / COEF) return 0x32;
                     else return 0x31;
                 }
                 else if (MaterialSize == 0x32)
                 {
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x34, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x34, twolinepos);
                     if (length + 57 < segw / COEF) return 0x34;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x33, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x33, twolinepos);
                     if (length + 57 < segw / COEF) return 0x33;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                     if (length + 57 < segw / COEF) return 0x32;
                     else return 0x31;
                 }
@@ -571,28 +571,28 @@ namespace COM_A
                     // Text with a two-line split is capped at '4' here.
                     if (twolinepos == 0)
                     {
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x37, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x37, twolinepos);
                         // Sizes '7' and '6' use margins of 80 and 64 instead of 57.
                         if (length + 80 < segw / COEF) return 0x37;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x36, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x36, twolinepos);
                         if (length + 64 < segw / COEF) return 0x36;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x35, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x35, twolinepos);
                         if (length + 57 < segw / COEF) return 0x35;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x34, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x34, twolinepos);
                         if (length + 57 < segw / COEF) return 0x34;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x33, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x33, twolinepos);
                         if (length + 57 < segw / COEF) return 0x33;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                         if (length + 57 < segw / COEF) return 0x32;
                         else return 0x31;
                     }
                     else if (twolinepos > 0)
                     {
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x34, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x34, twolinepos);
                         if (length + 57 < segw / COEF) return 0x34;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x33, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x33, twolinepos);
                         if (length + 57 < segw / COEF) return 0x33;
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                         if (length + 57 < segw / COEF) return 0x32;
                         else return 0x31;
                     }
@@ -604,10 +604,10 @@ namespace COM_A
                 {
                     if (twolinepos == 0)
                     {
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x33, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x33, twolinepos);
                         if (length + 57 < segw / COEF) return 0x33;
                     }
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                     if (length + 57 < segw / COEF) return 0x32;
                     else return 0x31;
                 }
@@ -615,14 +615,14 @@ namespace COM_A
                 {
                     if (twolinepos == 0)
                     {
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x35, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x35, twolinepos);
                         if (length + 57 < segw / COEF) return 0x35;
                     }
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x34, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x34, twolinepos);
                     if (length + 57 < segw / COEF) return 0x34;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x33, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x33, twolinepos);
                     if (length + 57 < segw / COEF) return 0x33;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                     if (length + 57 < segw / COEF) return 0x32;
                     else return 0x31;
                 }
@@ -630,18 +630,18 @@ namespace COM_A
                 {
                     if (twolinepos == 0)
                     {
-                        length = PrePrintProcess2(line, InputBufLen[line], (byte)0x37, twolinepos);
+                        length = PrePrintProcess2(line, InputBufLen[line], 0x37, twolinepos);
                         if (length + 80 < segw / COEF) return 0x37;
                     }
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x36, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x36, twolinepos);
                     if (length + 64 < segw / COEF) return 0x36;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x35, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x35, twolinepos);
                     if (length + 57 < segw / COEF) return 0x35;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x34, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x34, twolinepos);
                     if (length + 57 < segw / COEF) return 0x34;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x33, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x33, twolinepos);
                     if (length + 57 < segw / COEF) return 0x33;
-                    length = PrePrintProcess2(line, InputBufLen[line], (byte)0x32, twolinepos);
+                    length = PrePrintProcess2(line, InputBufLen[line], 0x32, twolinepos);
                     if (length + 57 < segw / COEF) return 0x32;
                     else return 0x31;
                 }
@@ -658,11 +658,10 @@ namespace COM_A
         private ushort getStartLine(ushort sendline)
         {
             ushort ii;
-            ushort i = 0;
+            ushort i = 1;
             byte tmp = 0;
             ushort yy = 0;
 
-            i = 1;
             while (i < sendline)
             {
                 if (InputBufLen[i] > 0)
@@ -723,7 +722,7 @@ namespace COM_A
         {
             ushort ii, y;
             byte tmp;
-            ushort item, tt, ss;
+            ushort item, ss;
 
             //发送本体信息
 
@@ -792,17 +791,16 @@ namespace COM_A
                     if (y > endline || y < startline)
                         continue;
                 }
-                tt = y;
-                if (InputBufLen[tt] == 0)
+                if (InputBufLen[y] == 0)
                 {
                     continue;
                 }
-                else if (InputBufLen[tt] > 0)
+                else if (InputBufLen[y] > 0)
                 {
                     ss = 0;
-                    for (item = 0; item < InputBufLen[tt]; item++)
+                    for (item = 0; item < InputBufLen[y]; item++)
                     {
-                        if (InputBuf[tt, item] != 32)
+                        if (InputBuf[y, item] != 32)
                         {
                             ss = 1;
                             break;
@@ -899,10 +897,7 @@ namespace COM_A
             ushort chpsn = 0;
             ushort hpsn = 0;
 
-            if (PrintType == 3)
-            {
-            }
-            else
+            if (PrintType != 3)
             {
                 // Wraps the label number into 1..ReplacedSum. With ReplacedSum 4, 9 becomes 1 and
                 // 8 becomes 0, then 4. A ReplacedSum of 0 throws DivideByZeroException.
@@ -1073,7 +1068,6 @@ namespace COM_A
                                 }
 
                                 CurrentInputBufLen = System.Convert.ToByte(jjj);
-                                byte item1 = ContainsTWOLINEChar(CurrentInputBuf, CurrentInputBufLen);
                                 // The terminator is written one past the text, so CurrentInputBuf
                                 // needs at least one spare slot.
                                 CurrentInputBuf[CurrentInputBufLen] = 0x00;       //结束序列号

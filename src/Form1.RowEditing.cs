@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
-using System.Data.OleDb;
 
 namespace COM_A
 {
@@ -141,7 +139,7 @@ namespace COM_A
                 if (cmbFont.SelectedIndex == 0)
                     i = Convert.ToInt32('A');
                 else
-                    i = Convert.ToInt32(cmbFont.SelectedIndex + 0x30);
+                    i = cmbFont.SelectedIndex + 0x30;
                 if (i == 0x41)
                     i = MaterialSize;
                 // When the font is 'A' (0x41), it was replaced above by MaterialSize. That field
@@ -169,7 +167,7 @@ namespace COM_A
 				if (str != "")
 					bits2overflowed = true;						
 			}
-			sn=(int)(cmbFont.SelectedIndex+0x30);
+			sn=cmbFont.SelectedIndex+0x30;
 			if(bits2overflowed)
             {
 				if( (materialtype == 0x31 && materialsize == 0x33 && sn > 0x34)||
@@ -331,7 +329,7 @@ namespace COM_A
                 }
                 // Directions are stored as index + 1, so 1 is horizontal and 2 is vertical. The
                 // data table keeps the code and the grid cell shows the text.
-                PrintDirections[rowSelectdindex] = Convert.ToByte((int)(cmbDir.SelectedIndex + 1));
+                PrintDirections[rowSelectdindex] = Convert.ToByte(cmbDir.SelectedIndex + 1);
                 gridviewdt.Rows[rowSelectdindex - 1][6] = PrintDirections[rowSelectdindex];
                 if (Convert.ToDecimal(gridviewdt.Rows[rowSelectdindex - 1][6]) == 1)
                     dataGridView1.Rows[rowSelectdindex - 1].Cells[6].Value = "Горизонтальное";
@@ -345,7 +343,7 @@ namespace COM_A
             if (rowSelectdindex > 0)
             {
                 // Decorate modes are stored as index + 1, so 1 is normal and 2 is underline.
-                DecorateModes[rowSelectdindex] =Convert.ToByte((int)(cmbDecorate.SelectedIndex + 1));
+                DecorateModes[rowSelectdindex] =Convert.ToByte(cmbDecorate.SelectedIndex + 1);
                 if (gridviewdt.Rows.Count > 0)
                 {
                     gridviewdt.Rows[rowSelectdindex - 1][7] = DecorateModes[rowSelectdindex];
@@ -414,7 +412,7 @@ namespace COM_A
                     // after the shift.
                     for (int j = 0; j < count; j++)
                     {
-                        gridviewdt.Rows[j][0] = Convert.ToInt32((int)(j + 1)).ToString();
+                        gridviewdt.Rows[j][0] = (j + 1).ToString();
                     }
                     for (int k = rowSelectdindex - 1; k < count; k++)
                     {
@@ -489,7 +487,6 @@ namespace COM_A
 
         private void btnNew_Click(object sender, EventArgs e)
         {
-            int rows = gridviewdt.Rows.Count;
             if (dataGridView1.Rows.Count > 1)
             {
                 DialogResult dialogResult = MessageBox.Show(this, "Файл изменён, сохранить его?", "Tips", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
@@ -913,7 +910,6 @@ namespace COM_A
 
         private void btnOpen_Click(object sender, EventArgs e)
         {
-            int rows = gridviewdt.Rows.Count;
             if (openFileName != "")
             {
                 System.Windows.Forms.DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(this, "Файл сейчас открыт, сохранить его?", "Советы", System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -976,7 +972,7 @@ namespace COM_A
             if (PrintEnd >= PrintStart)
             {
                 int num2 = 0;
-                for (i = 1; i <= LastRow; i = (ushort)(i + 1))
+                for (i = 1; i <= LastRow; i++)
                 {
                     if (InputSNTypes[i] > 0)
                     {

@@ -195,7 +195,6 @@ namespace COM_A
 
         private void cmbFont_SelectedIndexChanged_1(object sender, EventArgs e)
         {
-            bool bDispTips = false;
             if (cbAutoSeg.Checked)
             {
                 // Automatic font size cannot be combined with automatic marker length.
@@ -255,42 +254,38 @@ namespace COM_A
 							str = gridviewdt.Rows[rowSelectdindex - 1][2].ToString();
 							if (str != "")
 							{
-								bDispTips = true;
-								if (bDispTips)
+								if ((Material == 49 && MaterialSize == 51 && CharSize > 52)
+									|| (Material == 50 && MaterialSize == 49 && CharSize > 50)
+									|| (Material == 50 && MaterialSize == 50 && CharSize > 52)
+									|| (Material == 50 && MaterialSize == 51 && CharSize > 54)
+									|| (Material == 51 && CharSize > 52)
+									)
 								{
-									if ((Material == 49 && MaterialSize == 51 && CharSize > 52)
-										|| (Material == 50 && MaterialSize == 49 && CharSize > 50)
-										|| (Material == 50 && MaterialSize == 50 && CharSize > 52)
-										|| (Material == 50 && MaterialSize == 51 && CharSize > 54)
-										|| (Material == 51 && CharSize > 52)
-										)
+									if (CharSize == 65) { }
+									else
 									{
-										if (CharSize == 65) { }
-										else
+										if (Material == 49 && MaterialSize == 51)
 										{
-											if (Material == 49 && MaterialSize == 51)
-											{
-												MessageBox.Show("Размер шрифта1-4");
-											}
-											else if (Material == 50 && MaterialSize == 49)
-											{
-												MessageBox.Show("Размер шрифта1-2");
-											}
-											else if (Material == 50 && MaterialSize == 50)
-											{
-												MessageBox.Show("Размер шрифта1-4");
-											}
-											else if (Material == 50 && MaterialSize == 51)
-											{
-												MessageBox.Show("Размер шрифта1-6");
-											}
-											else if (Material == 51)
-											{
-												MessageBox.Show("Размер шрифта1-4");
-											}
-											cmbFont.SelectedIndex = CharSizeSelectIndex;
-											return;
+											MessageBox.Show("Размер шрифта1-4");
 										}
+										else if (Material == 50 && MaterialSize == 49)
+										{
+											MessageBox.Show("Размер шрифта1-2");
+										}
+										else if (Material == 50 && MaterialSize == 50)
+										{
+											MessageBox.Show("Размер шрифта1-4");
+										}
+										else if (Material == 50 && MaterialSize == 51)
+										{
+											MessageBox.Show("Размер шрифта1-6");
+										}
+										else if (Material == 51)
+										{
+											MessageBox.Show("Размер шрифта1-4");
+										}
+										cmbFont.SelectedIndex = CharSizeSelectIndex;
+										return;
 									}
 								}
 							}
@@ -323,7 +318,7 @@ namespace COM_A
                     if (rowSelectdindex > 0)
                     {
                         // A length of 0 means automatic.
-                        SegLens[rowSelectdindex] = (byte)0;
+                        SegLens[rowSelectdindex] = 0;
 
                         gridviewdt.Rows[rowSelectdindex - 1][3] = SegLens[rowSelectdindex];
                         if (Convert.ToDecimal(gridviewdt.Rows[rowSelectdindex - 1][3]) == 0)
@@ -650,9 +645,9 @@ namespace COM_A
                     {
                         TwovarCount++;
                         toks2 = strline.Split(',');
-                        InputSNTypes[TwovarCount] = (short)Convert.ToInt16(toks2[0]);
-                        InputStartSns[TwovarCount] = (short)Convert.ToInt16(toks2[1]);
-                        InputEndSns[TwovarCount] = (short)Convert.ToInt16(toks2[2]);
+                        InputSNTypes[TwovarCount] = Convert.ToInt16(toks2[0]);
+                        InputStartSns[TwovarCount] = Convert.ToInt16(toks2[1]);
+                        InputEndSns[TwovarCount] = Convert.ToInt16(toks2[2]);
                         strline = sr.ReadLine();
                     }
 
@@ -661,13 +656,13 @@ namespace COM_A
                     // Material is stored as a direct index. Cut, arrange, font and size ratio are
                     // stored 1-based. Density is stored offset by 49, so a file value of 49
                     // selects the first density entry.
-                    cmbMaterial.SelectedIndex = (int)Convert.ToInt16(toks2[0]);
-                    cmbCut.SelectedIndex = (int)Convert.ToInt16(toks2[1]) - 1;
-                    cmbArrange.SelectedIndex = (int)Convert.ToInt16(toks2[2]) - 1;
-                    cmbFontGap.Value = (decimal)Convert.ToInt16(toks2[3]);
-                    cmbDensity.SelectedIndex = (int)Convert.ToInt16(toks2[4]) - 49;
-                    cmbFont2.SelectedIndex = (int)Convert.ToInt16(toks2[5]) - 1;
-                    cmbSizeRatio.SelectedIndex = (int)Convert.ToInt16(toks2[6]) - 1;
+                    cmbMaterial.SelectedIndex = Convert.ToInt16(toks2[0]);
+                    cmbCut.SelectedIndex = Convert.ToInt16(toks2[1]) - 1;
+                    cmbArrange.SelectedIndex = Convert.ToInt16(toks2[2]) - 1;
+                    cmbFontGap.Value = Convert.ToInt16(toks2[3]);
+                    cmbDensity.SelectedIndex = Convert.ToInt16(toks2[4]) - 49;
+                    cmbFont2.SelectedIndex = Convert.ToInt16(toks2[5]) - 1;
+                    cmbSizeRatio.SelectedIndex = Convert.ToInt16(toks2[6]) - 1;
 
                     sr.Close();
                     myStream.Close();
@@ -701,12 +696,10 @@ namespace COM_A
         /// </summary>
         private void ReplaceSegmentBySN(ushort startline, ushort endline)
         {
-            ushort templastrow = 0;
-            ushort templineindex;
+            ushort templastrow = LastRow;
+            ushort templineindex = 1;
             int i = 0;
-            templastrow = LastRow;
             ReplacedSum = 0;
-            templineindex = 1;
             // This runs for every row up to LastRow, not just the range. It resets LineIndex to
             // the row's own number and writes a 0 just past each row's text in InputBuf.
             while (templineindex <= templastrow)
@@ -721,7 +714,7 @@ namespace COM_A
             {
                 // Rows are walked from LastRow down to 1, and rows outside startline..endline are
                 // skipped.
-                if ((((templastrow < startline) || (templastrow > endline))))
+                if (templastrow < startline || templastrow > endline)
                 {
                     templastrow--;
                     continue;
@@ -920,11 +913,10 @@ namespace COM_A
             // with an empty input row. The new row's settings come from getLineParas.
             if (rowSelectdindex == dataGridView1.Rows.Count)
             {
-                int seg1num = gridviewdt.Rows.Count;
                 this.dataGridView1.Rows.Add();
                 DataRow dr = gridviewdt.NewRow();
                 gridviewdt.Rows.Add(dr);
-                seg1num = gridviewdt.Rows.Count;
+                int seg1num = gridviewdt.Rows.Count;
 
                 getLineParas(seg1num);
 
@@ -967,7 +959,7 @@ namespace COM_A
         /// </summary>
         private void DisplayOneRow(int line)
         {
-            dataGridView1.Rows[line].Cells[0].Value = Convert.ToInt32(line + 1).ToString();
+            dataGridView1.Rows[line].Cells[0].Value = (line + 1).ToString();
             dataGridView1.Rows[line].Cells[1].Value = gridviewdt.Rows[line][1].ToString();
             dataGridView1.Rows[line].Cells[2].Value = gridviewdt.Rows[line][2].ToString();
             if (Convert.ToDecimal(gridviewdt.Rows[line][3]) == 0)

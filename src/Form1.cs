@@ -73,12 +73,11 @@ namespace COM_A
         {
             gridviewdt.Rows.Clear();
             dataGridView1.Rows.Clear();
-            int rowscounts = gridviewdt.Rows.Count;
 
             dataGridView1.Rows.Add();
             DataRow dr = gridviewdt.NewRow();
             gridviewdt.Rows.Add(dr);
-            rowscounts = gridviewdt.Rows.Count;
+            int rowscounts = gridviewdt.Rows.Count;
 
             getLineParas(rowscounts);
 
@@ -96,7 +95,7 @@ namespace COM_A
                 if (gridviewdt.Rows[i][0].ToString() == "")
                     return;
 
-                dataGridView1.Rows[i].Cells[0].Value = Convert.ToInt32(i + 1).ToString();
+                dataGridView1.Rows[i].Cells[0].Value = (i + 1).ToString();
                 dataGridView1.Rows[i].Cells[1].Value = gridviewdt.Rows[i][1].ToString();
 
                 // A segment length of 0 means automatic.
@@ -331,7 +330,6 @@ namespace COM_A
 
                 for (int i = 0; i < stringCounts; i++)
                 {
-                    rowscounts1 = gridviewdt.Rows.Count;
                     dr = gridviewdt.NewRow();
                     dr[0] = i + 1;
                     // 防止末尾为\r\n时导致插入空物理行
@@ -765,8 +763,6 @@ namespace COM_A
         /// </summary>
         private void serialPort1_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            long RcvCount = 0;
-
             // The pause lets the rest of a reply arrive, so one read normally holds a whole frame.
             // Every branch of CopeRcvData reads its fields from the start of buf.
             Thread.Sleep(200);
@@ -778,8 +774,6 @@ namespace COM_A
             if (bufferLen < 2)
                 return;
             byte[] buf = new byte[bufferLen];
-
-            RcvCount += bufferLen;
 
             serialPort1.Read(buf, 0, bufferLen);
 
@@ -804,8 +798,8 @@ namespace COM_A
         private int CalCRC(List<byte> bytedata)
         {
             byte[] data = bytedata.ToArray();
-            int crc16 = (int)(Convert.ToInt32("FFFF", 16));
-            for (int i = (int)0, lenn = data.Length; i < lenn; i++)
+            int crc16 = 0xFFFF;
+            for (int i = 0; i < data.Length; i++)
             {
                 crc16 ^= data[i];
 
@@ -816,7 +810,7 @@ namespace COM_A
                     crc16 &= 0x7fff;
                     if (tmp == 1)
                     {
-                        crc16 ^= Convert.ToInt32("a001", 16);
+                        crc16 ^= 0xA001;
                     }
                     crc16 &= 0xffff;
                 }
@@ -876,21 +870,7 @@ namespace COM_A
         /// </summary>
         private int CopeRcvData(byte[] buf)
         {
-            List<byte> temp1 = new List<byte>();
-            string hex = null;
-            string ch = string.Empty;
-            int i = 0;
-
-            for (; i < buf.Length; i++)
-            {
-                hex += buf[i].ToString("X2") + " ";
-                ch += ((char)(buf[i])).ToString();
-            }
-
-            for (i = 0; i < buf.Length - 2; i++)
-            {
-                temp1.Add((byte)(buf[i]));
-            }
+            int i;
 
             if (buf[0] == 0x5A && buf[1] == 0x81)
             {
@@ -913,12 +893,7 @@ namespace COM_A
                     if (isPrinting == 1)
                     {
                         StopPrintBZ = 1;
-                        // 读取Abort时，循环往前退的行号
-                        UInt16 rowIndex = (UInt16)((buf[4] << 8) + buf[5]);
-
-                        {
-                            PromptWindow("Закройте крышку!");
-                        }
+                        PromptWindow("Закройте крышку!");
                     }
                     else
                     {
@@ -939,7 +914,7 @@ namespace COM_A
                     else if (isPrinting == 1)
                     {
                         StopPrintBZ = 1;
-                        DialogResult pd1 = PromptWindow("Материал закончился, проверьте!");
+                        PromptWindow("Материал закончился, проверьте!");
                         StopPrintOperate();
                     }
                     return -1;
@@ -975,31 +950,24 @@ namespace COM_A
             {
                 // Byte 4 holds the fault code. Code 0x05 (feed error) aborts and sets beltErrBZ,
                 // so the next ribbon-empty report is skipped once.
-                byte cmdWhole = buf[4];
-
-                switch (cmdWhole)
+                switch (buf[4])
                 {
                     case 0x02:
-                        cmdWhole = 0x00;
                         PromptWindow("Неправильный риббон!");
                         break;
                     case 0x03:
-                        cmdWhole = 0x00;
                         PromptWindow("Обрыв риббона!");
                         StopPrintOperate();
                         break;
                     case 0x04:
-                        cmdWhole = 0x00;
                         MessageBox.Show("Материал закончился!");
                         break;
                     case 0x05:
-                        cmdWhole = 0x00;
                         PromptWindow("Ошибка подачи материала!");
                         AbortPrintOperate();
                         beltErrBZ = 1;
                         return -1;
                     case 0x06:
-                        cmdWhole = 0x00;
                         MessageBox.Show("Неправильная этик. лента!");
                         break;
                     default:
@@ -1012,15 +980,13 @@ namespace COM_A
             else if (buf[0] == 0x5A && buf[1] == 0x86)
             {
 
-                UInt16 ALLNUM1 = 0;
-
                 // Segments expected for the whole job. The product is cut to 16 bits, so 300 lines
                 // × 300 copies = 90000 becomes 24464.
-                ALLNUM1 = (UInt16)(ReplacedSum * PrintCopies);
+                UInt16 ALLNUM1 = (UInt16)(ReplacedSum * PrintCopies);
 
                 // Each 0x86 reply means one segment finished. The next segment is sent while fewer
                 // than the total have gone.
-                if ((Printtime < ALLNUM1))
+                if (Printtime < ALLNUM1)
                 {
                     // A reply arriving after a stop or abort sends nothing more.
                     if (isPrinting == 0)
@@ -1032,10 +998,10 @@ namespace COM_A
                     // it.
                     if (PrintType == 3)
                     {
-                        if ((Printtime <= PrintSegSum))
+                        if (Printtime <= PrintSegSum)
                         {
 
-                            IsPrintingDisp((UInt16)(Printtime), (UInt16)PrintSegSum);
+                            IsPrintingDisp(Printtime, PrintSegSum);
                         }
                         else
                         {
@@ -1201,7 +1167,7 @@ namespace COM_A
                 // beltErrBZ.
                 if (beltErrBZ == 0)
                 {
-                    DialogResult pd1 = PromptWindow("Риббон закончился, проверьте!");
+                    PromptWindow("Риббон закончился, проверьте!");
                     StopPrintOperate();
                 }
                 else
