@@ -6,8 +6,8 @@ namespace COM_A
     public partial class Form1
     {
         #region 常量
-        // Marker bytes in a row buffer: super- and subscript (GetSegmentZM keys on 0x01 and 0x02),
-        // and the split between line 1 and line 2.
+        // Marker bytes in a row buffer: super- and subscript, and the split between line 1 and
+        // line 2.
         const byte CH_UPPERSCRIPT = 0x01;
         const byte CH_DOWNSCRIPT = 0x02;
         const byte CH_TWOLINE = 0x1F;

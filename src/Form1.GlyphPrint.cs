@@ -435,8 +435,7 @@ namespace COM_A
                             {
                                 // A script marker is not drawn; it only makes the next glyph use
                                 // the script size and padding. Markers are dropped when the line
-                                // holds a two-line character or runs in direction 2. The branches
-                                // below key on 0x01 and 0x02 as the marker values.
+                                // holds a two-line character or runs in direction 2.
                                 if (CurrentInputBuf[cnt] == CH_UPPERSCRIPT || CurrentInputBuf[cnt] == CH_DOWNSCRIPT)
                                 {
                                     if (contains_two_line > 0 || printdirection == 0x02)
@@ -477,7 +476,7 @@ namespace COM_A
                                                 InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
                                         }
                                     }
-                                    else if (adschar == 0x01)
+                                    else if (adschar == CH_UPPERSCRIPT)
                                     {
                                         for (ii = 0; ii < endpos; ii++)
                                         {
@@ -492,7 +491,7 @@ namespace COM_A
                                                 InputBufZFZM[++outindex + 1] = 0;
                                         }
                                     }
-                                    else if (adschar == 0x02)
+                                    else if (adschar == CH_DOWNSCRIPT)
                                     {
                                         for (ii = 0; ii < endpos; ii++)
                                         {
@@ -554,7 +553,7 @@ namespace COM_A
                                             InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
                                     }
                                 }
-                                else if (adschar == 0x01)
+                                else if (adschar == CH_UPPERSCRIPT)
                                 {
                                     for (ii = 0; ii < endpos; ii++)
                                     {
@@ -564,7 +563,7 @@ namespace COM_A
                                             InputBufZFZM[++outindex + 1] = 0;
                                     }
                                 }
-                                else if (adschar == 0x02)
+                                else if (adschar == CH_DOWNSCRIPT)
                                 {
                                     for (ii = 0; ii < endpos; ii++)
                                     {
@@ -1291,29 +1290,28 @@ namespace COM_A
                 comparevalue4 = 57;
             else
                 comparevalue4 = lineweight;
-            i = 0;
 
             if (SizeRatio == 1)
             {
                 // Text fits when the total width plus (count - 1) x CharGap stays below free_lenth
-                // / 0.083 minus the reserve. SizeRatio 2 and 3 scale the width by 0.75 and 0.5,
+                // / COEF minus the reserve. SizeRatio 2 and 3 scale the width by 0.75 and 0.5,
                 // and other values never fit. For example, free_lenth 20 gives about 240.96 - 57 =
                 // 183.96, so widths of 150 over 5 characters with CharGap 4 total 166 and fit.
-                if ((comparevalue1 + (comparevalue2 - 1) * CharGap + i) < (free_lenth / 0.083 - comparevalue4))
+                if ((comparevalue1 + (comparevalue2 - 1) * CharGap) < (free_lenth / COEF - comparevalue4))
                     return 0x01;
                 else
                     return 0x00;
             }
             else if (SizeRatio == 2)
             {
-                if (((comparevalue1 + (comparevalue2 - 1) * CharGap + i) * 0.75) < (free_lenth / 0.083 - comparevalue4))
+                if (((comparevalue1 + (comparevalue2 - 1) * CharGap) * 0.75) < (free_lenth / COEF - comparevalue4))
                     return 0x01;
                 else
                     return 0x00;
             }
             else if (SizeRatio == 3)
             {
-                if (((comparevalue1 + (comparevalue2 - 1) * CharGap + i) * 0.5) < (free_lenth / 0.083 - comparevalue4))
+                if (((comparevalue1 + (comparevalue2 - 1) * CharGap) * 0.5) < (free_lenth / COEF - comparevalue4))
                     return 0x01;
                 else
                     return 0x00;

@@ -93,31 +93,28 @@ namespace COM_A
             charsize = fontsizes[charsize - 0x31];
             var charinterval = charsize >= 0x39 ? charsize : 0x39;
 
-            // Reset to 0 so its term adds nothing to the sums below.
-            viwidth = 0;
-
             // SizeRatio 2 and 3 scale the width by 0.75 and 0.5. Any other value returns 0, which
             // means the text does not fit. 1 means it fits.
             if (SizeRatio == 1)
             {
-                // The row fits when total width plus gaps stays below seglen/0.083 minus the
+                // The row fits when total width plus gaps stays below seglen/COEF minus the
                 // interval. Example: seglen 50 and interval 57 give 602.4 - 57 ≈ 545.4. Ten
                 // characters of width 40 with CharGap 5 need 445, so they fit.
-                if ((charsnum + (pvinum - 1) * CharGap + viwidth) < (seglen / (double)0.083 - charinterval))
+                if ((charsnum + (pvinum - 1) * CharGap) < (seglen / COEF - charinterval))
                     return 1;
                 else
                     return 0;
             }
             else if (SizeRatio == 2)
             {
-                if (((charsnum + (pvinum - 1) * CharGap + viwidth) * 0.75) < (seglen / (double)0.083 - charinterval))
+                if (((charsnum + (pvinum - 1) * CharGap) * 0.75) < (seglen / COEF - charinterval))
                     return 1;
                 else
                     return 0;
             }
             else if (SizeRatio == 3)
             {
-                if (((charsnum + (pvinum - 1) * CharGap + viwidth) * 0.5) < (seglen / (double)0.083 - charinterval))
+                if (((charsnum + (pvinum - 1) * CharGap) * 0.5) < (seglen / COEF - charinterval))
                     return 1;
                 else
                     return 0;
@@ -505,7 +502,7 @@ namespace COM_A
                 charinterval = fontsizes[charsize - 0x31];//得到默认字符间距也就是字符自身高度
 
                 // The height is the step per character. The larger of height and 0x39 is
-                // subtracted from the segment. The divisor is 0.078 here, against 0.083 for
+                // subtracted from the segment. The divisor is 0.078 here, against COEF for
                 // horizontal rows.
                 var c = charinterval;
                 if (charinterval < 0x39)

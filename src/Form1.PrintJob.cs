@@ -510,7 +510,7 @@ namespace COM_A
         }
 
         /// <summary>
-        /// Counts how many cells of width zmsize, with CharGap between them, fit in seglen / 0.083
+        /// Counts how many cells of width zmsize, with CharGap between them, fit in seglen / COEF
         /// minus one cell. The result is doubled and reduced by 2. For example, seglen 10, zmsize
         /// 10 and CharGap 2 give a limit of about 110.48. The loop stops at 10 cells (118 is not
         /// below it), so it returns 18.
@@ -521,7 +521,7 @@ namespace COM_A
             byte charnum = 0;
             while (true)
             {
-                if (charnum * zmsize + (charnum - 1) * CharGap < seglen / 0.083 - zmsize)
+                if (charnum * zmsize + (charnum - 1) * CharGap < seglen / COEF - zmsize)
                     charnum++;
                 else
                 {
