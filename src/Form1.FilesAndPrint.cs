@@ -265,9 +265,9 @@ namespace COM_A
         #region Печать
         private async void btnPrint_Click(object sender, EventArgs e)
         {
-            bool twolinebz = false;
+            bool havetext = false;
             string str = "";
-            string contrStr = "";
+            string line2 = "";
             // The grid always keeps a trailing blank row for new input, so it is left out of every
             // check and of the encoding.
             int RowTotal= gridviewdt.Rows.Count-1;
@@ -281,9 +281,9 @@ namespace COM_A
                 for (int i = 0; i < RowTotal; i++)
                 {
                     str = gridviewdt.Rows[i][1].ToString();
-                    if (str != "") twolinebz = true;
+                    if (str != "") havetext = true;
                 }
-                if (!twolinebz)
+                if (!havetext)
                 {
                     MessageBox.Show("Нет данных для печати!"); return;
                 }
@@ -291,14 +291,14 @@ namespace COM_A
                 for (int i = 0; i < RowTotal; i++)
                 {
                     str = gridviewdt.Rows[i][1].ToString();
-                    contrStr = gridviewdt.Rows[i][2].ToString();
+                    line2 = gridviewdt.Rows[i][2].ToString();
                     // The import fills column 6 from PrintDirections and column 3 from SegLens.
                     // Convert.ToByte throws on an empty cell or a value above 255.
-                    Byte aaa = Convert.ToByte(gridviewdt.Rows[i][6].ToString());
-                    Byte bbb = Convert.ToByte(gridviewdt.Rows[i][3].ToString());
+                    Byte direction = Convert.ToByte(gridviewdt.Rows[i][6].ToString());
+                    Byte seglen = Convert.ToByte(gridviewdt.Rows[i][3].ToString());
                     // A segment length of 0 is checked as 100.
-                    if (bbb == 0) bbb = 100;
-                    if (!JudgeChars4Excel(str, contrStr, aaa, bbb, i + 1))
+                    if (seglen == 0) seglen = 100;
+                    if (!JudgeChars4Excel(str, line2, direction, seglen, i + 1))
                     {
                         MessageBox.Show("Слишком большая длина маркера!");
                         return;
@@ -335,9 +335,9 @@ namespace COM_A
                             return;
                         }
                     }
-                    contrStr = gridviewdt.Rows[i][2].ToString();
+                    line2 = gridviewdt.Rows[i][2].ToString();
                     byte[] bTwoline1 = { CH_TWOLINE };
-                    if (contrStr != "") str = str + System.Text.Encoding.UTF8.GetString(bTwoline1) + contrStr;
+                    if (line2 != "") str = str + System.Text.Encoding.UTF8.GetString(bTwoline1) + line2;
                     // InputBufLen must equal the number of bytes the loop below writes. ASCII,
                     // '№', '↖' and '↙' take one byte, and every other character takes two. For
                     // example, "A№Б" counts 1 + 1 + 2 = 4.
@@ -490,8 +490,8 @@ namespace COM_A
                 dataGridView1.Rows.Clear();
                 rowSelectdindex = 1;
                 string filename = dialog.FileName;
-                DataTable BMTable = ImportFromExcel(filename, "", 0);
-                int r = BMTable.Rows.Count;
+                DataTable sheetTable = ImportFromExcel(filename, "", 0);
+                int r = sheetTable.Rows.Count;
                 // A sheet with more than 250 rows is rejected as a whole and the grid restarts
                 // with one empty line.
                 if (r > 250)
@@ -503,14 +503,14 @@ namespace COM_A
                 {
                     for (int i = 0; i < r; i++)
                     {
-                        if (BMTable.Rows[i][0].ToString() == "")
+                        if (sheetTable.Rows[i][0].ToString() == "")
                         {
                             break;
                         }
                         dr = gridviewdt.NewRow();
                         dr[0] = i + 1;
-                        dr[1] = BMTable.Rows[i][0].ToString();
-                        dr[2] = BMTable.Rows[i][1].ToString();
+                        dr[1] = sheetTable.Rows[i][0].ToString();
+                        dr[2] = sheetTable.Rows[i][1].ToString();
                         gridviewdt.Rows.Add(dr);
                         dataGridView1.Rows.Add();
                         row = gridviewdt.Rows.Count;
@@ -733,7 +733,7 @@ namespace COM_A
         #region 输入按钮
         private void btnUpper_Click(object sender, EventArgs e)
         {
-            string MirChar = "↖";
+            string MarkChar = "↖";
             if (Line1Bz == true)
             {
                 int i = tbInLine1.SelectionStart;
@@ -743,9 +743,9 @@ namespace COM_A
                 }
                 else
                 {
-                    tbInLine1.Text = tbInLine1.Text.Insert(i, MirChar);
+                    tbInLine1.Text = tbInLine1.Text.Insert(i, MarkChar);
                     // The caret is moved past the inserted marker so typing continues after it.
-                    tbInLine1.SelectionStart = i + MirChar.Length;
+                    tbInLine1.SelectionStart = i + MarkChar.Length;
                     tbInLine1.Focus();
                 }
             }
@@ -758,8 +758,8 @@ namespace COM_A
                 }
                 else
                 {
-                    tbInLine2.Text = tbInLine2.Text.Insert(i, MirChar);
-                    tbInLine2.SelectionStart = i + MirChar.Length;
+                    tbInLine2.Text = tbInLine2.Text.Insert(i, MarkChar);
+                    tbInLine2.SelectionStart = i + MarkChar.Length;
                     tbInLine2.Focus();
                 }
             }
@@ -768,7 +768,7 @@ namespace COM_A
 
         private void btnLower_Click(object sender, EventArgs e)
         {
-            string MirChar = "↙";
+            string MarkChar = "↙";
             if (Line1Bz == true)
             {
                 int i = tbInLine1.SelectionStart;
@@ -778,8 +778,8 @@ namespace COM_A
                 }
                 else
                 {
-                    tbInLine1.Text = tbInLine1.Text.Insert(i, MirChar);
-                    tbInLine1.SelectionStart = i + MirChar.Length;
+                    tbInLine1.Text = tbInLine1.Text.Insert(i, MarkChar);
+                    tbInLine1.SelectionStart = i + MarkChar.Length;
                     tbInLine1.Focus();
                 }
             }
@@ -792,8 +792,8 @@ namespace COM_A
                 }
                 else
                 {
-                    tbInLine2.Text = tbInLine2.Text.Insert(i, MirChar);
-                    tbInLine2.SelectionStart = i + MirChar.Length;
+                    tbInLine2.Text = tbInLine2.Text.Insert(i, MarkChar);
+                    tbInLine2.SelectionStart = i + MarkChar.Length;
                     tbInLine2.Focus();
                 }
             }

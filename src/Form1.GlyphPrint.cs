@@ -338,20 +338,20 @@ namespace COM_A
         private bool GetSegmentZM(byte sendbz)
         {
             short i;
-            short aserialno = 0;
+            short labelcount = 0;
 
             ushort getlineindex;
             byte[] FontBuf2 = new byte[650];
             ushort mm;
 
-            byte[] addsn = new byte[3];
+            byte[] onechar = new byte[3];
 
             ushort sum = 0;
 
             ushort outindex, cntbufshow;
-            short AircntInput;
+            short band;
             byte startadd2, endpos, cnt, ii, cntlines, cntlines2, contains_two_line;
-            byte adschar=0;
+            byte scriptmark=0;
 
             // An emergency stop sends the 6-byte end frame, waits 200 ms, and clears every print
             // counter and both count boxes before returning.
@@ -380,7 +380,7 @@ namespace COM_A
                     else
                         getlineindex = getLineIndex(mm, PrintType, 0x01);
                     if (InputBufLen[getlineindex] > 0)
-                        aserialno++;
+                        labelcount++;
                 }
                 for (mm = 0x1; mm <= ReplacedSum; mm++)
                 {
@@ -391,14 +391,14 @@ namespace COM_A
                     if (InputBufLen[getlineindex] == 0x00)
                         continue;
                     sum++;
-                    if (SendNum % aserialno == 0)
+                    if (SendNum % labelcount == 0)
                     {
-                        if (sum < aserialno)
+                        if (sum < labelcount)
                             continue;
                     }
                     else
                     {
-                        if (sum % aserialno < SendNum % aserialno)
+                        if (sum % labelcount < SendNum % labelcount)
                             continue;
                     }
                     if (PrintType == 3)
@@ -439,9 +439,9 @@ namespace COM_A
                                 if (CurrentInputBuf[cnt] == CH_UPPERSCRIPT || CurrentInputBuf[cnt] == CH_DOWNSCRIPT)
                                 {
                                     if (contains_two_line > 0 || printdirection == 0x02)
-                                        adschar = 0;
+                                        scriptmark = 0;
                                     else
-                                        adschar = CurrentInputBuf[cnt];
+                                        scriptmark = CurrentInputBuf[cnt];
                                     cnt++;
                                     continue;
                                 }
@@ -450,14 +450,14 @@ namespace COM_A
                                     cnt++;
                                     continue;
                                 }
-                                addsn[0] = CurrentInputBuf[cnt];
-                                addsn[1] = 0x00;
-                                if (adschar == 0x00)
+                                onechar[0] = CurrentInputBuf[cnt];
+                                onechar[1] = 0x00;
+                                if (scriptmark == 0x00)
                                     tempcharsize = setcharsize;
                                 else
                                     tempcharsize = setcharsize2;
-                                this.Get_ASCII_ZM(addsn, FontBuf2, printdirection, tempcharsize);
-                                endpos = getLetterWidth(FontOption, (byte)(tempcharsize+0x30), addsn[0]);
+                                this.Get_ASCII_ZM(onechar, FontBuf2, printdirection, tempcharsize);
+                                endpos = getLetterWidth(FontOption, (byte)(tempcharsize+0x30), onechar[0]);
                                 if (printdirection == 0x01)
                                 {
                                     // Direction 1 reads the converted glyph, where band b of pixel
@@ -468,42 +468,42 @@ namespace COM_A
                                     startadd2 = CH_HXZX[tempcharsize-1, 0];
                                     cntlines = CH_HXZX[tempcharsize-1, 1];
 
-                                    if (adschar == 0x00)
+                                    if (scriptmark == 0x00)
                                     {
                                         for (ii = 0; ii < endpos; ii++)
                                         {
-                                            for (AircntInput = 0; AircntInput < cntlines; AircntInput++)
-                                                InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
+                                            for (band = 0; band < cntlines; band++)
+                                                InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * band];
                                         }
                                     }
-                                    else if (adschar == CH_UPPERSCRIPT)
+                                    else if (scriptmark == CH_UPPERSCRIPT)
                                     {
                                         for (ii = 0; ii < endpos; ii++)
                                         {
-                                            for (AircntInput = 0; AircntInput < cntlines; AircntInput++)
-                                                InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
+                                            for (band = 0; band < cntlines; band++)
+                                                InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * band];
                                             // Marker value 1 puts the glyph bands first and zero
                                             // bands after, so the glyph takes the place of the
                                             // first bands of a full-size column; value 2 below
                                             // reverses this. For example, a 7-band line with a
                                             // 5-band script glyph gets 2 zero bytes per column.
-                                            for (AircntInput = 0; AircntInput < cntlines2 - cntlines; AircntInput++)
+                                            for (band = 0; band < cntlines2 - cntlines; band++)
                                                 InputBufZFZM[++outindex + 1] = 0;
                                         }
                                     }
-                                    else if (adschar == CH_DOWNSCRIPT)
+                                    else if (scriptmark == CH_DOWNSCRIPT)
                                     {
                                         for (ii = 0; ii < endpos; ii++)
                                         {
-                                            for (AircntInput = 0; AircntInput < cntlines2 - cntlines; AircntInput++)
+                                            for (band = 0; band < cntlines2 - cntlines; band++)
                                                 InputBufZFZM[++outindex + 1] = 0;
-                                            for (AircntInput = 0; AircntInput < cntlines; AircntInput++)
-                                                InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
+                                            for (band = 0; band < cntlines; band++)
+                                                InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * band];
                                         }
                                     }
-                                    if (adschar > 0x00)
+                                    if (scriptmark > 0x00)
                                     {
-                                        adschar = 0x00;
+                                        scriptmark = 0x00;
                                     }
                                 }
                                 else
@@ -518,14 +518,14 @@ namespace COM_A
                                     // rather than the letter width.
                                     for (ii = 0; ii < startadd2; ii++)
                                     {
-                                        for (AircntInput = (short)(cntlines - 1); AircntInput >= 0; AircntInput--)
+                                        for (band = (short)(cntlines - 1); band >= 0; band--)
                                         {
-                                            InputBufZFZM[++outindex + 1] = FontBuf2[cntlines * ii + AircntInput];
+                                            InputBufZFZM[++outindex + 1] = FontBuf2[cntlines * ii + band];
                                         }
                                     }
-                                    if (adschar > 0x00)
+                                    if (scriptmark > 0x00)
                                     {
-                                        adschar = 0x00;
+                                        scriptmark = 0x00;
                                     }
                                 }
                                 cnt++;
@@ -533,44 +533,44 @@ namespace COM_A
                             }
                             // Bytes of 128 and above take their glyph through Get_866RUSSIA_ZM and
                             // follow the same layout rules as the ASCII path.
-                            addsn[0] = CurrentInputBuf[cnt++];
-                            addsn[1] = 0x00;
-                            if (adschar == 0x00)
+                            onechar[0] = CurrentInputBuf[cnt++];
+                            onechar[1] = 0x00;
+                            if (scriptmark == 0x00)
                                 tempcharsize = setcharsize;
                             else
                                 tempcharsize = setcharsize2;
-                            endpos = getLetterWidth(FontOption, Convert.ToByte(tempcharsize + 0x30), addsn[0]);
+                            endpos = getLetterWidth(FontOption, Convert.ToByte(tempcharsize + 0x30), onechar[0]);
                             startadd2 = CH_HXZX[tempcharsize-1, 0];
                             cntlines = CH_HXZX[tempcharsize-1, 1];
-                            Get_866RUSSIA_ZM(addsn, FontBuf2, printdirection, tempcharsize);
+                            Get_866RUSSIA_ZM(onechar, FontBuf2, printdirection, tempcharsize);
                             if (printdirection == 0x01)
                             {
-                                if (adschar == 0x00)
+                                if (scriptmark == 0x00)
                                 {
                                     for (ii = 0; ii < endpos; ii++)
                                     {
-                                        for (AircntInput = 0; AircntInput < cntlines; AircntInput++)
-                                            InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
+                                        for (band = 0; band < cntlines; band++)
+                                            InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * band];
                                     }
                                 }
-                                else if (adschar == CH_UPPERSCRIPT)
+                                else if (scriptmark == CH_UPPERSCRIPT)
                                 {
                                     for (ii = 0; ii < endpos; ii++)
                                     {
-                                        for (AircntInput = 0; AircntInput < cntlines; AircntInput++)
-                                            InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
-                                        for (AircntInput = 0; AircntInput < cntlines2 - cntlines; AircntInput++)
+                                        for (band = 0; band < cntlines; band++)
+                                            InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * band];
+                                        for (band = 0; band < cntlines2 - cntlines; band++)
                                             InputBufZFZM[++outindex + 1] = 0;
                                     }
                                 }
-                                else if (adschar == CH_DOWNSCRIPT)
+                                else if (scriptmark == CH_DOWNSCRIPT)
                                 {
                                     for (ii = 0; ii < endpos; ii++)
                                     {
-                                        for (AircntInput = 0; AircntInput < cntlines2 - cntlines; AircntInput++)
+                                        for (band = 0; band < cntlines2 - cntlines; band++)
                                             InputBufZFZM[++outindex + 1] = 0;
-                                        for (AircntInput = 0; AircntInput < cntlines; AircntInput++)
-                                            InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * AircntInput];
+                                        for (band = 0; band < cntlines; band++)
+                                            InputBufZFZM[++outindex + 1] = FontBuf2[ii + startadd2 * band];
                                     }
                                 }
                             }
@@ -579,12 +579,12 @@ namespace COM_A
                                 startadd2 = CH_HXZX[tempcharsize-1, 0];
                                 for (ii = 0; ii < startadd2; ii++)
                                 {
-                                    for (AircntInput = (short)(cntlines - 1); AircntInput >= 0; AircntInput--)
-                                        InputBufZFZM[++outindex + 1] = FontBuf2[ii * cntlines + AircntInput];
+                                    for (band = (short)(cntlines - 1); band >= 0; band--)
+                                        InputBufZFZM[++outindex + 1] = FontBuf2[ii * cntlines + band];
                                 }
                             }
-                            if (adschar > 0x00)
-                                adschar = 0x00;
+                            if (scriptmark > 0x00)
+                                scriptmark = 0x00;
                         }
                         // The glyph byte count is stored big-endian ahead of the data; for
                         // example, 300 bytes are stored as 0x01, 0x2C.
@@ -592,7 +592,7 @@ namespace COM_A
                         InputBufZFZM[1] = (byte)(outindex & 0x00ff);
                     }
                     // With one copy the loop stops only when sum reaches SendNum. With more copies
-                    // it stops at the first line matching SendNum modulo aserialno. InputBufZFZM
+                    // it stops at the first line matching SendNum modulo labelcount. InputBufZFZM
                     // keeps whatever line was rendered last.
                     if (PrintCopies == 0x01)
                     {
@@ -601,7 +601,7 @@ namespace COM_A
                     }
                     else
                     {
-                        if (sum % aserialno == SendNum % aserialno)
+                        if (sum % labelcount == SendNum % labelcount)
                             break;
                     }
                 }
@@ -698,7 +698,7 @@ namespace COM_A
         private void Get_ASCII_ZM(byte[] text, byte[] FontBuf2, ushort order, ushort size)
         {
             int i;
-            int temp = 0;
+            int fontbase = 0;
             short LEN1;
             short LEN = 0;
             short xx = 0;
@@ -712,19 +712,19 @@ namespace COM_A
             switch (FontOption)
             {
                 case 0x01:
-                    temp = 20381376;
+                    fontbase = 20381376;
                     break;
                 case 0x02:
-                    temp = 20954816;
+                    fontbase = 20954816;
                     break;
                 case 0x03:
-                    temp = 21528256;
+                    fontbase = 21528256;
                     break;
                 case 0x04:
-                    temp = 22101696;
+                    fontbase = 22101696;
                     break;
                 case 0x05:
-                    temp = 22675136;
+                    fontbase = 22675136;
                     break;
                 default:
                     break;
@@ -741,37 +741,37 @@ namespace COM_A
                     linenum = 24;
                     break;
                 case 0x02:
-                    temp += 18432;
+                    fontbase += 18432;
                     LEN = 128;
                     colnum = 32;
                     linenum = 32;
                     break;
                 case 0x03:
-                    temp += 51200;
+                    fontbase += 51200;
                     LEN = 200;
                     colnum = 40;
                     linenum = 40;
                     break;
                 case 0x04:
-                    temp += 102400;
+                    fontbase += 102400;
                     LEN = 288;
                     colnum =48;
                     linenum = 48;
                     break;
                 case 0x05:
-                    temp += 176128;
+                    fontbase += 176128;
                     LEN = 392;
                     colnum = 56;
                     linenum = 56;
                     break;
                 case 0x06:
-                    temp += 276480;
+                    fontbase += 276480;
                     LEN = 512;
                     colnum = 64;
                     linenum = 64;
                     break;
                 case 0x07:
-                    temp += 407552;
+                    fontbase += 407552;
                     LEN = 648;
                     colnum = 72;
                     linenum = 72;
@@ -792,7 +792,7 @@ namespace COM_A
                 {
                     // The glyph offset is code x LEN + base. For example font 2, size 3, 'A' (65)
                     // gives 20954816 + 51200 + 65 x 200 = 21019016.
-                    i = text[LEN1] * LEN + temp;
+                    i = text[LEN1] * LEN + fontbase;
                     // The file is opened by relative name, so it resolves against the process's
                     // current directory.
                     FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
@@ -879,7 +879,7 @@ namespace COM_A
         private void Get_866RUSSIA_ZM(byte[] text, byte[] FontBuf2, byte order, byte size)
         {
             short i;
-            int temp = 0;
+            int fontbase = 0;
             int offset;
             short LEN = 0;
             short xx = 0;
@@ -888,19 +888,19 @@ namespace COM_A
             switch (FontOption)
             {
                 case 0x01:
-                    temp = 20381376;
+                    fontbase = 20381376;
                     break;
                 case 0x02:
-                    temp = 20954816;
+                    fontbase = 20954816;
                     break;
                 case 0x03:
-                    temp = 21528256;
+                    fontbase = 21528256;
                     break;
                 case 0x04:
-                    temp = 22101696;
+                    fontbase = 22101696;
                     break;
                 case 0x05:
-                    temp = 22675136;
+                    fontbase = 22675136;
                     break;
                 default:
                     break;
@@ -913,37 +913,37 @@ namespace COM_A
                     linenum = 24;
                     break;
                 case 0x02:
-                    temp += 18432;
+                    fontbase += 18432;
                     LEN = 128;
                     colnum = 32;
                     linenum = 32;
                     break;
                 case 0x03:
-                    temp += 51200;
+                    fontbase += 51200;
                     LEN = 200;
                     colnum = 40;
                     linenum = 40;
                     break;
                 case 0x04:
-                    temp += 102400;
+                    fontbase += 102400;
                     LEN = 288;
                     colnum = 48;
                     linenum = 48;
                     break;
                 case 0x05:
-                    temp += 176128;
+                    fontbase += 176128;
                     LEN = 392;
                     colnum = 56;
                     linenum = 56;
                     break;
                 case 0x06:
-                    temp += 276480;
+                    fontbase += 276480;
                     LEN = 512;
                     colnum = 64;
                     linenum = 64;
                     break;
                 case 0x07:
-                    temp += 407552;
+                    fontbase += 407552;
                     LEN = 648;
                     colnum = 72;
                     linenum = 72;
@@ -961,7 +961,7 @@ namespace COM_A
                 {
                     // The byte value indexes the same 256-glyph block as ASCII does, so codes
                     // 0-127 and 128-255 of one font and size share one table in the file.
-                    offset = text[i] * LEN + temp;
+                    offset = text[i] * LEN + fontbase;
                     FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
                     FileBook.Seek(offset, SeekOrigin.Begin);
                     FileBook.Read(FontBuf2, 0, LEN);
@@ -1122,12 +1122,12 @@ namespace COM_A
         byte judgeLineChars(string content, char addletter, byte startpos, byte endpos, byte setcharsize)
         {
 
-            int i1;
-            byte i, sn_type, aa;
-            byte AircntInput = 0;
+            int endsn;
+            byte i, sn_type;
+            byte letter = 0;
             byte contains_up_down = 0;
-            int comparevalue1 = 0, comparevalue2 = 0;
-            byte comparevalue4;
+            int width = 0, count = 0;
+            byte reserve;
             // Script markers take no width and are always accepted.
             if (addletter == CH_UPPERSCRIPT || addletter == CH_DOWNSCRIPT) //CH_UPPERSCRIPT|CH_DOWNSCRIPT
                 return 1;
@@ -1157,43 +1157,43 @@ namespace COM_A
                     }
                     else if (content[i] ==  8470)
                     {
-                        comparevalue2++;
+                        count++;
                         sn_type = (byte)InputSNTypes[rowSelectdindex];
                         if (sn_type == 0x04)
                         {
-                            i1 = InputEndSns[rowSelectdindex];
+                            endsn = InputEndSns[rowSelectdindex];
                             // The number is measured as one '0' width per digit of InputEndSns,
                             // and each extra digit adds one gap; 1000 or more adds no width. Type
                             // 3 always takes three digits.
-                            if (i1 < 10)
-                                comparevalue1 += getLetterWidth(FontOption, lineweight, 48);
-                            else if (i1 < 100)
+                            if (endsn < 10)
+                                width += getLetterWidth(FontOption, lineweight, 48);
+                            else if (endsn < 100)
                             {
-                                comparevalue1 += (getLetterWidth(FontOption, lineweight, 48) << 1);
-                                comparevalue2++;
+                                width += (getLetterWidth(FontOption, lineweight, 48) << 1);
+                                count++;
                             }
-                            else if (i1 < 1000)
+                            else if (endsn < 1000)
                             {
-                                comparevalue1 += 3 * getLetterWidth(FontOption, lineweight, 48);
-                                comparevalue2 += 2;
+                                width += 3 * getLetterWidth(FontOption, lineweight, 48);
+                                count += 2;
                             }
                         }
                         else if (sn_type == 0x03)
                         {
-                            comparevalue1 += 3 * getLetterWidth(FontOption, lineweight, 48);
-                            comparevalue2 += 2;
+                            width += 3 * getLetterWidth(FontOption, lineweight, 48);
+                            count += 2;
                         }
                         else if (sn_type == 0x05 || sn_type == 0x06)
                         {
-                            comparevalue1 += getLetterWidth(FontOption, lineweight, 119);
+                            width += getLetterWidth(FontOption, lineweight, 119);
                         }
                     }
                     else
                     {
                         // Character 128 counts the full cell width from CH_HXZX, not a table
                         // width.
-                        comparevalue1 += CH_HXZX[lineweight - 0x31, 0];
-                        comparevalue2++;
+                        width += CH_HXZX[lineweight - 0x31, 0];
+                        count++;
                     }
 
                 }
@@ -1218,78 +1218,78 @@ namespace COM_A
                         {
                             //Get the widths from Chinese
                             bytes = Encoding.GetEncoding("GB2312", new EncoderReplacementFallback("？"), DecoderFallback.ReplacementFallback).GetBytes(content.Substring(i,1));
-                            AircntInput = ANSI2866BM(bytes[1]);
+                            letter = ANSI2866BM(bytes[1]);
                         }
                     }
                     else
-                        AircntInput = (byte)content[i];
-                    // comparevalue2 counts characters so that the gaps below come to count - 1.
-                    comparevalue2++;
+                        letter = (byte)content[i];
+                    // count is the number of characters, so the gaps below come to count - 1.
+                    count++;
                     if (contains_up_down == 1)
                     {
                         if (lineweight<= 0x33)
-                            comparevalue1 += getLetterWidth(FontOption, 0x31, AircntInput);
+                            width += getLetterWidth(FontOption, 0x31, letter);
                         else
-                            comparevalue1 += getLetterWidth(FontOption, 0x33, AircntInput);
+                            width += getLetterWidth(FontOption, 0x33, letter);
                         contains_up_down = 0;
                     }
                     else
-                        comparevalue1 += getLetterWidth(FontOption, lineweight, AircntInput);
+                        width += getLetterWidth(FontOption, lineweight, letter);
                 }
             }
             // An added serial number follows the same digit rules as one inside the line.
             if (addletter == 8470)
             {
-                comparevalue2++;
-                aa = (byte)InputSNTypes[rowSelectdindex];
-                if (aa == 4)
+                count++;
+                sn_type = (byte)InputSNTypes[rowSelectdindex];
+                if (sn_type == 4)
                 {
-                    i1 = InputEndSns[rowSelectdindex];
-                    if (i1 < 10) comparevalue1 += getLetterWidth(FontOption, lineweight, 48);
-                    else if (i1 < 100)
+                    endsn = InputEndSns[rowSelectdindex];
+                    if (endsn < 10) width += getLetterWidth(FontOption, lineweight, 48);
+                    else if (endsn < 100)
                     {
-                        comparevalue1 += (getLetterWidth(FontOption, lineweight, 48) << 1);
-                        comparevalue2++;
+                        width += (getLetterWidth(FontOption, lineweight, 48) << 1);
+                        count++;
                     }
-                    else if (i1 < 1000)
+                    else if (endsn < 1000)
                     {
-                        comparevalue1 += (3*getLetterWidth(FontOption, lineweight, 48));
-                        comparevalue2 += 2;
+                        width += (3*getLetterWidth(FontOption, lineweight, 48));
+                        count += 2;
                     }
                 }
-                else if (aa == 3)
+                else if (sn_type == 3)
                 {
-                    comparevalue1 += (3 * getLetterWidth(FontOption, lineweight, 48));
-                    comparevalue2 += 2;
+                    width += (3 * getLetterWidth(FontOption, lineweight, 48));
+                    count += 2;
                 }
-                else if (aa == 5 || aa == 6)
+                else if (sn_type == 5 || sn_type == 6)
                 {
-                    comparevalue1 += getLetterWidth(FontOption, lineweight, 119);
+                    width += getLetterWidth(FontOption, lineweight, 119);
                 }
             }
             else if (addletter == 128)
             {
-                comparevalue2++;
-                comparevalue1 += CH_HXZX[lineweight - 0x31, 0];
+                count++;
+                width += CH_HXZX[lineweight - 0x31, 0];
             }
             else if (addletter != '\0')
             {
                 // Any other added character is measured by its low 8 bits; '\0' (Enter) adds none.
-                comparevalue2++;
+                count++;
                 if (contains_up_down == 1)
                 {
-                    if (lineweight<= 0x33) comparevalue1 += getLetterWidth(FontOption, 0x31, (byte)addletter);
-                    else comparevalue1 += getLetterWidth(FontOption, 0x33, (byte)addletter);
+                    if (lineweight<= 0x33) width += getLetterWidth(FontOption, 0x31, (byte)addletter);
+                    else width += getLetterWidth(FontOption, 0x33, (byte)addletter);
                     contains_up_down = 0;
                 }
-                else comparevalue1 += getLetterWidth(FontOption, lineweight, (byte)addletter);
+                else width += getLetterWidth(FontOption, lineweight, (byte)addletter);
             }
             // The reserve is the size's fontsizes entry, but never below 57.
             lineweight = fontsizes[lineweight - 0x31];
             if (lineweight < 57)
-                comparevalue4 = 57;
+                reserve = 57;
             else
-                comparevalue4 = lineweight;
+                reserve = lineweight;
 
             if (SizeRatio == 1)
             {
@@ -1297,21 +1297,21 @@ namespace COM_A
                 // / COEF minus the reserve. SizeRatio 2 and 3 scale the width by 0.75 and 0.5,
                 // and other values never fit. For example, free_lenth 20 gives about 240.96 - 57 =
                 // 183.96, so widths of 150 over 5 characters with CharGap 4 total 166 and fit.
-                if ((comparevalue1 + (comparevalue2 - 1) * CharGap) < (free_lenth / COEF - comparevalue4))
+                if ((width + (count - 1) * CharGap) < (free_lenth / COEF - reserve))
                     return 0x01;
                 else
                     return 0x00;
             }
             else if (SizeRatio == 2)
             {
-                if (((comparevalue1 + (comparevalue2 - 1) * CharGap) * 0.75) < (free_lenth / COEF - comparevalue4))
+                if (((width + (count - 1) * CharGap) * 0.75) < (free_lenth / COEF - reserve))
                     return 0x01;
                 else
                     return 0x00;
             }
             else if (SizeRatio == 3)
             {
-                if (((comparevalue1 + (comparevalue2 - 1) * CharGap) * 0.5) < (free_lenth / COEF - comparevalue4))
+                if (((width + (count - 1) * CharGap) * 0.5) < (free_lenth / COEF - reserve))
                     return 0x01;
                 else
                     return 0x00;

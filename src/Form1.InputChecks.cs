@@ -10,11 +10,11 @@ namespace COM_A
     {
         private byte judgeLineChars2(string content, byte seglen, byte startpos, byte endpos, int line)
         {
-            int seged1width;
-            byte i, viwidth;
+            int endsn;
+            byte i, letter;
             byte sntype;
-            byte hasces = 0;
-            int pvinum = 0, charsnum = 0;
+            byte hasscript = 0;
+            int count = 0, width = 0;
             // Auto size 65 ('A') is measured as size 49 ('1'). Size codes are offset by 0x31 when
             // used as table indices below.
             byte charsize = CharSizes[line] == 65 ? (byte)49 : CharSizes[line];          
@@ -24,66 +24,66 @@ namespace COM_A
                 // A NUL character ends the measurement before endpos.
                 if (content[i] == 0) break;              
                 else if (content[i] == 8598 || content[i] == 8601) //识别"←"或"←"
-                    hasces = 1;
+                    hasscript = 1;
                 else if (content[i] == 8470) //识别"№"
                 {
                     // The serial mark counts as one character for the gaps. For type 4, one
                     // zero-width is added per digit of InputEndSns (1 to 3), with one extra gap
                     // per extra digit. End values of 1000 or more add no width.
-                    pvinum++;// 执行序列号反走：结果处理：去除序列号反走中各字符非序列位所占用的打印矩阵
+                    count++;// 执行序列号反走：结果处理：去除序列号反走中各字符非序列位所占用的打印矩阵
                     sntype = (byte)InputSNTypes[rowSelectdindex];
                     if (sntype == 0x0004)
                     {
-                        seged1width = InputEndSns[rowSelectdindex];
-                        if (seged1width < 10)
+                        endsn = InputEndSns[rowSelectdindex];
+                        if (endsn < 10)
                         {
-                            charsnum += getLetterWidth(FontOption, charsize, (byte)'0');
+                            width += getLetterWidth(FontOption, charsize, (byte)'0');
                         }
-                        else if (seged1width < 100)
+                        else if (endsn < 100)
                         {
-                            charsnum += 2 * getLetterWidth(FontOption, charsize, 48);
-                            pvinum++;
+                            width += 2 * getLetterWidth(FontOption, charsize, 48);
+                            count++;
                         }
-                        else if (seged1width < 1000)
+                        else if (endsn < 1000)
                         {
-                            charsnum += 3 * getLetterWidth(FontOption, charsize, 48);
-                            pvinum += 2;
+                            width += 3 * getLetterWidth(FontOption, charsize, 48);
+                            count += 2;
                         }
                     }
                     else if (sntype == 0x0003)
                     {
                         // Type 3 is always measured as three digits.
-                        charsnum += 3 * getLetterWidth(FontOption, charsize, 48);
-                        pvinum += 2;
+                        width += 3 * getLetterWidth(FontOption, charsize, 48);
+                        count += 2;
                     }
                     else if (sntype == 0x0005 || sntype == 0x0006)
                     {
                         // Types 5 and 6 take the width of character code 119.
-                        charsnum += getLetterWidth(FontOption, charsize, 119);
+                        width += getLetterWidth(FontOption, charsize, 119);
                     }
                 } else if (content[i] == 128) //识别 浣
                 {
                     // Character 128 takes its width from the CH_HXZX row for the current size.
-                    pvinum++;
+                    count++;
                     //执行中文反走
-                    charsnum += CH_HXZX[charsize - 0x31, 0];
+                    width += CH_HXZX[charsize - 0x31, 0];
                 }else
                 {
-                    viwidth = (byte)content[i];
-                    pvinum++;
+                    letter = (byte)content[i];
+                    count++;
                     // Only the character after an arrow uses the reduced font: 0x31 below size
                     // 0x34, otherwise 0x33. The flag is cleared so this applies once. Arrows
                     // themselves add no width and no gap.
-                    if (hasces == 1)
+                    if (hasscript == 1)
                     {
                         if (charsize < 0x34)  //123
-                            charsnum += getLetterWidth(FontOption, 0x31, viwidth);   //反走  执行UTF-8字节长度>=3的双向反走（尤其是欧洲文字）
+                            width += getLetterWidth(FontOption, 0x31, letter);   //反走  执行UTF-8字节长度>=3的双向反走（尤其是欧洲文字）
                         else//456
-                            charsnum += getLetterWidth(FontOption, 0x33, viwidth);   //反走  执行UTF-8字节长度>=3的双向反走（尤其是欧洲文字）
-                        hasces = 0;
+                            width += getLetterWidth(FontOption, 0x33, letter);   //反走  执行UTF-8字节长度>=3的双向反走（尤其是欧洲文字）
+                        hasscript = 0;
                     }
                     else
-                        charsnum += getLetterWidth(FontOption, charsize, viwidth);
+                        width += getLetterWidth(FontOption, charsize, letter);
                     
                 }
             }
@@ -100,21 +100,21 @@ namespace COM_A
                 // The row fits when total width plus gaps stays below seglen/COEF minus the
                 // interval. Example: seglen 50 and interval 57 give 602.4 - 57 ≈ 545.4. Ten
                 // characters of width 40 with CharGap 5 need 445, so they fit.
-                if ((charsnum + (pvinum - 1) * CharGap) < (seglen / COEF - charinterval))
+                if ((width + (count - 1) * CharGap) < (seglen / COEF - charinterval))
                     return 1;
                 else
                     return 0;
             }
             else if (SizeRatio == 2)
             {
-                if (((charsnum + (pvinum - 1) * CharGap) * 0.75) < (seglen / COEF - charinterval))
+                if (((width + (count - 1) * CharGap) * 0.75) < (seglen / COEF - charinterval))
                     return 1;
                 else
                     return 0;
             }
             else if (SizeRatio == 3)
             {
-                if (((charsnum + (pvinum - 1) * CharGap) * 0.5) < (seglen / COEF - charinterval))
+                if (((width + (count - 1) * CharGap) * 0.5) < (seglen / COEF - charinterval))
                     return 1;
                 else
                     return 0;
@@ -408,28 +408,28 @@ namespace COM_A
         /// Returns 1 when content plus the key would not fit, 0 otherwise. The horizontal check
         /// delegates to judgeLineChars, whose 0 means overflow.
         /// </summary>
-        private byte judgeinputcond(char PS2_KeyCode, byte twolinepos, string content)
+        private byte judgeinputcond(char KeyChar, byte twolinepos, string content)
         {
             byte consequence = 0;
 
             if (PrintDirections[rowSelectdindex] == 1)  //水平方向打印
             {
-                if (judgeLineChars(content, PS2_KeyCode, 0, (byte)content.Length, 0) == 0)
+                if (judgeLineChars(content, KeyChar, 0, (byte)content.Length, 0) == 0)
                     consequence = 1;                //judgeLineChars执行结果为1时无越界控制
             }
             else                                        //垂直方向打印
             {
                 // tcharn starts at 2 units, the cost of the added key, and at 0 for '\0' on Enter.
-                int tcharn = PS2_KeyCode == '\0' ? 0 : 2, num;
+                int tcharn = KeyChar == '\0' ? 0 : 2, num;
 
                 //"№"序列号，位数由用户配置
-                if (PS2_KeyCode == 0x2116)
+                if (KeyChar == 0x2116)
                 {
                     // For '№', extra units follow the serial digits. Type 4 adds 2 per digit
                     // beyond the first for end values below 1000; end 57 gives 4 in total. Type 3
                     // always gives 6.
-                    byte viwidth = (byte)(InputSNTypes[rowSelectdindex] & 0xff);
-                    if (viwidth == 0x0004)
+                    byte sntype = (byte)(InputSNTypes[rowSelectdindex] & 0xff);
+                    if (sntype == 0x0004)
                     {
                         if (InputEndSns[rowSelectdindex] < 10)
                         {
@@ -443,7 +443,7 @@ namespace COM_A
                             tcharn += 4;
                         }
                     }
-                    else if (viwidth == 0x0003)
+                    else if (sntype == 0x0003)
                         tcharn += 4;
                 }
 
@@ -638,8 +638,8 @@ namespace COM_A
                 else if (content[i] == 0x2116)//识别"№"(模式0
                 {
                     num += 2;
-                    byte viwidth = (byte)(InputSNTypes[rowSelectdindex] & 0xff);
-                    if (viwidth == 0x0004)
+                    byte sntype = (byte)(InputSNTypes[rowSelectdindex] & 0xff);
+                    if (sntype == 0x0004)
                     {
                         if (InputEndSns[rowSelectdindex] < 10)
                         {
@@ -653,7 +653,7 @@ namespace COM_A
                             num += 4;
                         }
                     }
-                    else if (viwidth == 0x0003)
+                    else if (sntype == 0x0003)
                         num += 4;
                 }
                 else if (content[i] == 0x80)//识别浣(模式2

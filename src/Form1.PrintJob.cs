@@ -71,9 +71,9 @@ namespace COM_A
         private int PrePrintProcess(byte charsize1)
         {
             byte i;
-            byte tmp = 0;
+            byte scriptbz = 0;
             byte charsize;
-            byte charsizes, jj, item, item1, item2;
+            byte scriptsize, jj, twolinepos, count1, count2;
             int btotallen = 0;
             int B1totallen = 0;
             int B2totallen = 0;
@@ -82,16 +82,16 @@ namespace COM_A
             // getScriptsize takes the numeric size ('3' becomes 3), and the result is turned back
             // into an ASCII digit. Convert.ToByte throws OverflowException if charsize is below
             // '0'.
-            charsizes = getScriptsize(System.Convert.ToByte(charsize - 0x30));
-            charsizes = System.Convert.ToByte(charsizes + 0x30);
+            scriptsize = getScriptsize(System.Convert.ToByte(charsize - 0x30));
+            scriptsize = System.Convert.ToByte(scriptsize + 0x30);
 
 
-            item = ContainsTWOLINEChar(CurrentInputBuf, CurrentInputBufLen);
-            if (item > 0)
+            twolinepos = ContainsTWOLINEChar(CurrentInputBuf, CurrentInputBufLen);
+            if (twolinepos > 0)
             {
                 B1totallen = 0;
-                item1 = 0;
-                for (jj = 0; jj <= item - 1; jj++)
+                count1 = 0;
+                for (jj = 0; jj <= twolinepos - 1; jj++)
                 {
                     if (CurrentInputBuf[jj] == CH_UPPERSCRIPT || CurrentInputBuf[jj] == CH_DOWNSCRIPT)
                     {
@@ -102,12 +102,12 @@ namespace COM_A
                         // 0x80 or a byte from 0xB0 to 0xF7 starts a two-byte character. Skipping
                         // the next byte makes the pair count once.
                         jj++;
-                        item1++;
+                        count1++;
                         B1totallen = B1totallen + CH_HXZX[charsize - 49, 0];
                     }
                     else
                     {
-                        item1++;
+                        count1++;
                         if (printdirection == 1)
                             B1totallen = B1totallen + getLetterWidth(FontOption, charsize, CurrentInputBuf[jj]);
                         else
@@ -116,31 +116,31 @@ namespace COM_A
                 }
 
                 B2totallen = 0;
-                item2 = 0;
-                // Starts at 1 so the split marker at position item itself is not measured.
-                for (jj = 1; jj < CurrentInputBufLen - item; jj++)
+                count2 = 0;
+                // Starts at 1 so the split marker at position twolinepos itself is not measured.
+                for (jj = 1; jj < CurrentInputBufLen - twolinepos; jj++)
                 {
-                    if (CurrentInputBuf[item + jj] == CH_UPPERSCRIPT || CurrentInputBuf[item + jj] == CH_DOWNSCRIPT)
+                    if (CurrentInputBuf[twolinepos + jj] == CH_UPPERSCRIPT || CurrentInputBuf[twolinepos + jj] == CH_DOWNSCRIPT)
                     {
                         continue;
                     }
-                    else if ((CurrentInputBuf[item + jj] >= 0xb0 && CurrentInputBuf[item + jj] <= 0xf7 && CurrentInputBuf[item + jj] >= 0xa1) || CurrentInputBuf[item + jj] == 0x80)
+                    else if ((CurrentInputBuf[twolinepos + jj] >= 0xb0 && CurrentInputBuf[twolinepos + jj] <= 0xf7 && CurrentInputBuf[twolinepos + jj] >= 0xa1) || CurrentInputBuf[twolinepos + jj] == 0x80)
                     {
                         jj++;
-                        item2++;
+                        count2++;
                         B2totallen = B2totallen + CH_HXZX[charsize - 49, 0];
                     }
                     else
                     {
-                        item2++;
+                        count2++;
                         if (printdirection == 1)
-                            B2totallen = B2totallen + getLetterWidth(FontOption, charsize, CurrentInputBuf[item + jj]);
+                            B2totallen = B2totallen + getLetterWidth(FontOption, charsize, CurrentInputBuf[twolinepos + jj]);
                         else
                             B2totallen = B2totallen + CH_HXZX[charsize - 49, 0];
                     }
                 }
-                B1totallen = B1totallen + (item1 - 1) * CharGap;
-                B2totallen = B2totallen + (item2 - 1) * CharGap;
+                B1totallen = B1totallen + (count1 - 1) * CharGap;
+                B2totallen = B2totallen + (count2 - 1) * CharGap;
 
                 btotallen = B1totallen;
                 if (B1totallen < B2totallen) btotallen = B2totallen;
@@ -155,14 +155,14 @@ namespace COM_A
                         // A script marker makes only the next glyph use the script size, and only
                         // when printdirection is 1.
                         if (printdirection == 1)
-                            tmp = 1;
+                            scriptbz = 1;
                     }
                     else
                     {
-                        if (tmp == 1)
+                        if (scriptbz == 1)
                         {
-                            tmp = 0;
-                            charsize = charsizes;
+                            scriptbz = 0;
+                            charsize = scriptsize;
                         }
                         else
                             charsize = charsize1;
@@ -274,24 +274,22 @@ namespace COM_A
         private int PrePrintProcess2(ushort line, byte inputBufLen, byte charsize1, byte twolinepos)
         {
             byte i;
-            byte tmp = 0;
+            byte scriptbz = 0;
             byte charsize;
-            byte charsizes, jj, item, item1, item2;
+            byte scriptsize, jj, count1, count2;
             int btotallen = 0;
             int B1totallen = 0;
             int B2totallen = 0;
 
             charsize = charsize1;
-            charsizes = getScriptsize(System.Convert.ToByte(charsize - 0x30));
-            charsizes = System.Convert.ToByte(charsizes + 0x30);
+            scriptsize = getScriptsize(System.Convert.ToByte(charsize - 0x30));
+            scriptsize = System.Convert.ToByte(scriptsize + 0x30);
 
-            item = twolinepos;
-
-            if (item > 0)
+            if (twolinepos > 0)
             {
                 B1totallen = 0;
-                item1 = 0;
-                for (jj = 0; jj <= item - 1; jj++)
+                count1 = 0;
+                for (jj = 0; jj <= twolinepos - 1; jj++)
                 {
                     if (InputBuf[line, jj] == CH_UPPERSCRIPT || InputBuf[line, jj] == CH_DOWNSCRIPT)
                     {
@@ -299,13 +297,13 @@ namespace COM_A
                     }
                     else if ((InputBuf[line, jj] >= 0xb0 && InputBuf[line, jj] <= 0xf7 && InputBuf[line, jj] >= 0xa1) || InputBuf[line, jj] == 0x80)
                     {
-                        item1++;
+                        count1++;
                         B1totallen = B1totallen + CH_HXZX[charsize - 49, 0];
                         jj++;
                     }
                     else
                     {
-                        item1++;
+                        count1++;
                         if (printdirection == 1)
                             B1totallen = B1totallen + getLetterWidth(FontOption, charsize, InputBuf[line, jj]);
                         else
@@ -314,30 +312,30 @@ namespace COM_A
                 }
 
                 B2totallen = 0;
-                item2 = 0;
-                for (jj = 1; jj < inputBufLen - item; jj++)
+                count2 = 0;
+                for (jj = 1; jj < inputBufLen - twolinepos; jj++)
                 {
-                    if (InputBuf[line, item + jj] == CH_UPPERSCRIPT || InputBuf[line, item + jj] == CH_DOWNSCRIPT)
+                    if (InputBuf[line, twolinepos + jj] == CH_UPPERSCRIPT || InputBuf[line, twolinepos + jj] == CH_DOWNSCRIPT)
                     {
                         continue;
                     }
-                    else if ((InputBuf[line, item + jj] >= 0xb0 && InputBuf[line, item + jj] <= 0xf7 && InputBuf[line, item + jj] >= 0xa1) || InputBuf[line, item + jj] == 0x80)
+                    else if ((InputBuf[line, twolinepos + jj] >= 0xb0 && InputBuf[line, twolinepos + jj] <= 0xf7 && InputBuf[line, twolinepos + jj] >= 0xa1) || InputBuf[line, twolinepos + jj] == 0x80)
                     {
                         jj++;
-                        item2++;
+                        count2++;
                         B2totallen = B2totallen + CH_HXZX[charsize - 49, 0];
                     }
                     else
                     {
-                        item2++;
+                        count2++;
                         if (printdirection == 1)
-                            B2totallen = B2totallen + getLetterWidth(FontOption, charsize, InputBuf[line, item + jj]);
+                            B2totallen = B2totallen + getLetterWidth(FontOption, charsize, InputBuf[line, twolinepos + jj]);
                         else
                             B2totallen = B2totallen + CH_HXZX[charsize - 49, 0];
                     }
                 }
-                B1totallen = B1totallen + (item1 - 1) * CharGap;
-                B2totallen = B2totallen + (item2 - 1) * CharGap;
+                B1totallen = B1totallen + (count1 - 1) * CharGap;
+                B2totallen = B2totallen + (count2 - 1) * CharGap;
 
                 btotallen = B1totallen;
                 if (B1totallen < B2totallen) btotallen = B2totallen;
@@ -350,14 +348,14 @@ namespace COM_A
                     if (InputBuf[line, jj] == CH_UPPERSCRIPT || InputBuf[line, jj] == CH_DOWNSCRIPT)
                     {
                         if (printdirection == 1)
-                            tmp = 1;
+                            scriptbz = 1;
                     }
                     else if ((InputBuf[line, jj] >= 0xb0 && InputBuf[line, jj] <= 0xf7 && InputBuf[line, jj] >= 0xa1) || InputBuf[line, jj] == 0x80)
                     {
-                        if (tmp == 1)
+                        if (scriptbz == 1)
                         {
-                            tmp = 0;
-                            charsize = charsizes;
+                            scriptbz = 0;
+                            charsize = scriptsize;
                         }
                         else
                             charsize = charsize1;
@@ -366,10 +364,10 @@ namespace COM_A
                     }
                     else
                     {
-                        if (tmp == 1)
+                        if (scriptbz == 1)
                         {
-                            tmp = 0;
-                            charsize = charsizes;
+                            scriptbz = 0;
+                            charsize = scriptsize;
                         }
                         else
                             charsize = charsize1;
@@ -659,49 +657,49 @@ namespace COM_A
         {
             ushort ii;
             ushort i = 1;
-            byte tmp = 0;
-            ushort yy = 0;
+            byte sncount = 0;
+            ushort labels = 0;
 
             while (i < sendline)
             {
                 if (InputBufLen[i] > 0)
                 {
-                    byte zkflag = 0;
+                    byte havegraph = 0;
                     for (ii = 0; ii < InputBufLen[i]; ii++)
                     {
                         // A row made only of byte 29 counts as empty and adds no labels.
                         if (InputBuf[i, ii] != 29)
                         {
-                            zkflag = 1; //去除中间加有29的数组信息
+                            havegraph = 1; //去除中间加有29的数组信息
                             break;
                         }
                     }
-                    if (zkflag == 1)
+                    if (havegraph == 1)
                     {
                         if (InputSNTypes[i] != 0)
                         {
                             if ((InputSNTypes[i] == 1 || InputSNTypes[i] == 2))
                             {
                                 // The range size is cast to byte, so it is taken modulo 256.
-                                tmp = (byte)(InputEndSns[i] - InputStartSns[i] + 1);
+                                sncount = (byte)(InputEndSns[i] - InputStartSns[i] + 1);
                             }
                             else if ((InputSNTypes[i] == 3 || InputSNTypes[i] == 4))
                             {
-                                tmp = (byte)(InputEndSns[i] - InputStartSns[i] + 1);
+                                sncount = (byte)(InputEndSns[i] - InputStartSns[i] + 1);
                             }
-                            yy = (ushort)(yy + tmp * REPEATNUM[i]);
+                            labels = (ushort)(labels + sncount * REPEATNUM[i]);
                         }
                         else
                         {
                             // REPEATNUM of 0 or 1 still counts as one label.
                             if (REPEATNUM[i] > 1)
                             {
-                                yy = (ushort)(yy + REPEATNUM[i]);
+                                labels = (ushort)(labels + REPEATNUM[i]);
 
                             }
                             else
                             {
-                                yy++;
+                                labels++;
 
                             }
                         }
@@ -710,7 +708,7 @@ namespace COM_A
                 }
                 i++;
             }
-            return (ushort)(yy + 1);
+            return (ushort)(labels + 1);
 
         }
 
@@ -720,9 +718,9 @@ namespace COM_A
         /// </summary>
         private void printfunc(ushort copys, ushort startline, ushort endline)
         {
-            ushort ii, y;
-            byte tmp;
-            ushort item, ss;
+            ushort ii, row;
+            byte twolinepos;
+            ushort pos, havechar;
 
             //发送本体信息
 
@@ -755,8 +753,8 @@ namespace COM_A
                     // keeps 'A'.
                     if (charsize == 'A')
                     {
-                        tmp = ContainsChar(ii, CH_TWOLINE, InputBufLen[ii]);
-                        charsize = CalCharSize4AutoCharSize(ii, tmp);
+                        twolinepos = ContainsChar(ii, CH_TWOLINE, InputBufLen[ii]);
+                        charsize = CalCharSize4AutoCharSize(ii, twolinepos);
                     }
                     Tx2PrintChars[++startsegpos] = charsize;
 
@@ -781,32 +779,32 @@ namespace COM_A
                 // use startline..endline.
                 if (PrintType == 3)
                 {
-                    y = getLineIndex(ii, PrintType, (ushort)nUDStart.Value);
-                    if (y > nUDEnd.Value || y < nUDStart.Value)
+                    row = getLineIndex(ii, PrintType, (ushort)nUDStart.Value);
+                    if (row > nUDEnd.Value || row < nUDStart.Value)
                         continue;
                 }
                 else
                 {
-                    y = getLineIndex(ii, PrintType, 1);
-                    if (y > endline || y < startline)
+                    row = getLineIndex(ii, PrintType, 1);
+                    if (row > endline || row < startline)
                         continue;
                 }
-                if (InputBufLen[y] == 0)
+                if (InputBufLen[row] == 0)
                 {
                     continue;
                 }
-                else if (InputBufLen[y] > 0)
+                else if (InputBufLen[row] > 0)
                 {
-                    ss = 0;
-                    for (item = 0; item < InputBufLen[y]; item++)
+                    havechar = 0;
+                    for (pos = 0; pos < InputBufLen[row]; pos++)
                     {
-                        if (InputBuf[y, item] != 32)
+                        if (InputBuf[row, pos] != 32)
                         {
-                            ss = 1;
+                            havechar = 1;
                             break;
                         }
                     }
-                    if (ss == 0) continue;
+                    if (havechar == 0) continue;
                     else PrintSegSum++;
                 }
 
@@ -890,12 +888,12 @@ namespace COM_A
         private byte getPrintLineInput(ushort sendline, ushort startline)
         {
             byte ii;
-            ushort hh = 0;
-            byte jtbj = 0;
-            byte jotbj = 0;
-            byte jj, ddd;
-            ushort chpsn = 0;
-            ushort hpsn = 0;
+            ushort row = 0;
+            byte letter = 0;
+            byte sncount = 0;
+            byte jj, k;
+            ushort labels = 0;
+            ushort number = 0;
 
             if (PrintType != 3)
             {
@@ -905,60 +903,60 @@ namespace COM_A
                 if (sendline == 0)
                     sendline = ReplacedSum;
             }
-            hh = startline;
-            while (hh <= LastRow)
+            row = startline;
+            while (row <= LastRow)
             {
-                if (InputBufLen[hh] > 0)
+                if (InputBufLen[row] > 0)
                 {
-                    byte item = 0;
-                    for (ii = 0; ii < InputBufLen[hh]; ii++)
+                    byte havegraph = 0;
+                    for (ii = 0; ii < InputBufLen[row]; ii++)
                     {
-                        if (InputBuf[hh, ii] != 29)
+                        if (InputBuf[row, ii] != 29)
                         {
-                            item = 1;
+                            havegraph = 1;
                             break;
                         }
                     }
 
-                    if (item == 1)
+                    if (havegraph == 1)
                     {
-                        if (InputSNTypes[hh] != 0)
+                        if (InputSNTypes[row] != 0)
                         {
-                            if ((InputSNTypes[hh] == 1 || InputSNTypes[hh] == 2))
+                            if ((InputSNTypes[row] == 1 || InputSNTypes[row] == 2))
                             {
-                                jotbj = (byte)(InputEndSns[hh] - InputStartSns[hh] + 1);
-                                jtbj = (byte)(InputStartSns[hh]);
+                                sncount = (byte)(InputEndSns[row] - InputStartSns[row] + 1);
+                                letter = (byte)(InputStartSns[row]);
                             }
-                            else if ((InputSNTypes[hh] == 3 || InputSNTypes[hh] == 4))
+                            else if ((InputSNTypes[row] == 3 || InputSNTypes[row] == 4))
                             {
-                                hpsn = (ushort)(InputStartSns[hh]);
-                                jotbj = (byte)(InputEndSns[hh] - InputStartSns[hh] + 1);
+                                number = (ushort)(InputStartSns[row]);
+                                sncount = (byte)(InputEndSns[row] - InputStartSns[row] + 1);
                             }
-                            // Each serial value in the range stands for REPEATNUM[hh] labels.
-                            // chpsn keeps counting across rows until it reaches sendline.
-                            for (ii = 1; ii <= jotbj; ii++)
+                            // Each serial value in the range stands for REPEATNUM[row] labels.
+                            // labels keeps counting across rows until it reaches sendline.
+                            for (ii = 1; ii <= sncount; ii++)
                             {
-                                chpsn = (ushort)(chpsn + REPEATNUM[hh]);
-                                if (chpsn >= sendline)
+                                labels = (ushort)(labels + REPEATNUM[row]);
+                                if (labels >= sendline)
                                 {
-                                    CurrentInputBufLen = InputBufLen[hh];
+                                    CurrentInputBufLen = InputBufLen[row];
 
                                     for (jj = 0; jj < CurrentInputBufLen; jj++)
                                     {
-                                        CurrentInputBuf[jj] = InputBuf[hh, jj];
+                                        CurrentInputBuf[jj] = InputBuf[row, jj];
                                     }
 
                                     for (jj = 0; jj < CurrentInputBufLen; jj++)
                                     {
                                         // Only the first placeholder not preceded by 0x80 is
                                         // replaced. Bytes 5 and 6 become the serial value as one
-                                        // raw byte. Byte 3 becomes the decimal digits of hpsn with
+                                        // raw byte. Byte 3 becomes the decimal digits of number with
                                         // no padding. Byte 4 always becomes three digits.
                                         if (CurrentInputBuf[jj] == 5 || CurrentInputBuf[jj] == 6)
                                         {
                                             if (jj == 0 || (jj > 0 && CurrentInputBuf[jj - 1] != 0x80))
                                             {
-                                                CurrentInputBuf[jj] = jtbj;
+                                                CurrentInputBuf[jj] = letter;
                                                 break;
                                             }
                                         }
@@ -966,28 +964,28 @@ namespace COM_A
                                         {
                                             if (jj == 0 || (jj > 0 && CurrentInputBuf[jj - 1] != 0x80))
                                             {
-                                                if (hpsn < 10)
+                                                if (number < 10)
                                                 {
-                                                    CurrentInputBuf[jj] = (byte)(hpsn + 48);
+                                                    CurrentInputBuf[jj] = (byte)(number + 48);
                                                 }
-                                                else if (hpsn < 100)
+                                                else if (number < 100)
                                                 {
                                                     // Makes room for the second digit by shifting the
                                                     // tail right one place. For example, "A\x03B" with
-                                                    // hpsn 42 becomes "A42B" and the length grows by 1.
-                                                    for (ddd = (byte)(CurrentInputBufLen - 1); ddd >= jj + 1; ddd--)
-                                                        CurrentInputBuf[ddd + 1] = CurrentInputBuf[ddd];
-                                                    CurrentInputBuf[jj] = (byte)(hpsn / 10 + 48);
-                                                    CurrentInputBuf[jj + 1] = (byte)(hpsn % 10 + 48);
+                                                    // number 42 becomes "A42B" and the length grows by 1.
+                                                    for (k = (byte)(CurrentInputBufLen - 1); k >= jj + 1; k--)
+                                                        CurrentInputBuf[k + 1] = CurrentInputBuf[k];
+                                                    CurrentInputBuf[jj] = (byte)(number / 10 + 48);
+                                                    CurrentInputBuf[jj + 1] = (byte)(number % 10 + 48);
                                                     CurrentInputBufLen++;
                                                 }
-                                                else if (hpsn < 1000)
+                                                else if (number < 1000)
                                                 {
-                                                    for (ddd = (byte)(CurrentInputBufLen - 1); ddd >= jj + 1; ddd--)
-                                                        CurrentInputBuf[ddd + 2] = CurrentInputBuf[ddd];
-                                                    CurrentInputBuf[jj] = (byte)(hpsn / 100 + 48);
-                                                    CurrentInputBuf[jj + 1] = (byte)(hpsn / 10 % 10 + 48);
-                                                    CurrentInputBuf[jj + 2] = (byte)(hpsn % 10 + 48);
+                                                    for (k = (byte)(CurrentInputBufLen - 1); k >= jj + 1; k--)
+                                                        CurrentInputBuf[k + 2] = CurrentInputBuf[k];
+                                                    CurrentInputBuf[jj] = (byte)(number / 100 + 48);
+                                                    CurrentInputBuf[jj + 1] = (byte)(number / 10 % 10 + 48);
+                                                    CurrentInputBuf[jj + 2] = (byte)(number % 10 + 48);
                                                     CurrentInputBufLen += 2;
                                                 }
                                                 break;
@@ -997,13 +995,13 @@ namespace COM_A
                                         {
                                             if (jj == 0 || (jj > 0 && CurrentInputBuf[jj - 1] != 0x80))
                                             {
-                                                // Always uses three digits, so hpsn 7 gives "007"
+                                                // Always uses three digits, so number 7 gives "007"
                                                 // and the length grows by 2.
-                                                for (ddd = (byte)(CurrentInputBufLen - 1); ddd >= jj + 1; ddd--)
-                                                    CurrentInputBuf[ddd + 2] = CurrentInputBuf[ddd];
-                                                CurrentInputBuf[jj] = (byte)(hpsn / 100 + 48);
-                                                CurrentInputBuf[jj + 1] = (byte)(hpsn / 10 % 10 + 48);
-                                                CurrentInputBuf[jj + 2] = (byte)(hpsn % 10 + 48);
+                                                for (k = (byte)(CurrentInputBufLen - 1); k >= jj + 1; k--)
+                                                    CurrentInputBuf[k + 2] = CurrentInputBuf[k];
+                                                CurrentInputBuf[jj] = (byte)(number / 100 + 48);
+                                                CurrentInputBuf[jj + 1] = (byte)(number / 10 % 10 + 48);
+                                                CurrentInputBuf[jj + 2] = (byte)(number % 10 + 48);
                                                 CurrentInputBufLen += 2;
                                                 break;
                                             }
@@ -1019,8 +1017,8 @@ namespace COM_A
                                         if (CurrentInputBuf[jj] == 167)
                                         {
                                             CurrentInputBuf[jj] = ANSI2866BM(CurrentInputBuf[jj + 1]);  //将特殊字符的ANSI码替换为工选码
-                                            for (ddd = (byte)(jj + 1); ddd < CurrentInputBufLen; ddd++)
-                                                CurrentInputBuf[ddd] = CurrentInputBuf[ddd + 1];
+                                            for (k = (byte)(jj + 1); k < CurrentInputBufLen; k++)
+                                                CurrentInputBuf[k] = CurrentInputBuf[k + 1];
                                             CurrentInputBufLen--;
                                             jj = 0;
                                         }
@@ -1029,45 +1027,45 @@ namespace COM_A
                                     return 1;
                                 }
 
-                                if ((InputSNTypes[hh] == 1 || InputSNTypes[hh] == 2))
+                                if ((InputSNTypes[row] == 1 || InputSNTypes[row] == 2))
                                 {
-                                    jtbj++;
+                                    letter++;
                                 }
-                                else if ((InputSNTypes[hh] == 3 || InputSNTypes[hh] == 4))
+                                else if ((InputSNTypes[row] == 3 || InputSNTypes[row] == 4))
                                 {
-                                    hpsn++;
+                                    number++;
                                 }
                             }
                         }
                         else
                         {
-                            if (REPEATNUM[hh] > 1)
+                            if (REPEATNUM[row] > 1)
                             {
-                                chpsn = (ushort)(chpsn + REPEATNUM[hh]);
+                                labels = (ushort)(labels + REPEATNUM[row]);
                             }
                             else
                             {
-                                chpsn++;
+                                labels++;
                             }
-                            if (chpsn >= sendline)
+                            if (labels >= sendline)
                             {
                                 // Resolves 167 escapes while copying, so the final length is the
-                                // number of bytes written, not InputBufLen[hh].
-                                int jjj = 0;
-                                CurrentInputBufLen = InputBufLen[hh];
+                                // number of bytes written, not InputBufLen[row].
+                                int len = 0;
+                                CurrentInputBufLen = InputBufLen[row];
 
-                                for (ddd = 0; ddd < CurrentInputBufLen; ddd++)
+                                for (k = 0; k < CurrentInputBufLen; k++)
                                 {
-                                    if (InputBuf[hh, ddd] == 167)
+                                    if (InputBuf[row, k] == 167)
                                     {
-                                        CurrentInputBuf[jjj++] = ANSI2866BM(InputBuf[hh, ddd + 1]);
-                                        ddd++;
+                                        CurrentInputBuf[len++] = ANSI2866BM(InputBuf[row, k + 1]);
+                                        k++;
                                     }
                                     else
-                                        CurrentInputBuf[jjj++] = InputBuf[hh, ddd];
+                                        CurrentInputBuf[len++] = InputBuf[row, k];
                                 }
 
-                                CurrentInputBufLen = System.Convert.ToByte(jjj);
+                                CurrentInputBufLen = System.Convert.ToByte(len);
                                 // The terminator is written one past the text, so CurrentInputBuf
                                 // needs at least one spare slot.
                                 CurrentInputBuf[CurrentInputBufLen] = 0x00;       //结束序列号
@@ -1077,7 +1075,7 @@ namespace COM_A
                     }
 
                 }
-                hh++;
+                row++;
             }
             return 0;
         }

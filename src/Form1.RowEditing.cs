@@ -158,25 +158,25 @@ namespace COM_A
 			// Any non-empty second-line cell marks the job as two-line, and two-line jobs get the
 			// tighter font limits listed below. The messages give the allowed range as 1-based
 			// font sizes for each material.
-			bool bits2overflowed = false;
+			bool twoline = false;
             string str;
-			int sn;
+			int charsize;
 			for (int j=0;j<gridviewdt.Rows.Count;j++ )
 			{ 
 				str=gridviewdt.Rows[j][2].ToString();
 				if (str != "")
-					bits2overflowed = true;						
+					twoline = true;						
 			}
-			sn=cmbFont.SelectedIndex+0x30;
-			if(bits2overflowed)
+			charsize=cmbFont.SelectedIndex+0x30;
+			if(twoline)
             {
-				if( (materialtype == 0x31 && materialsize == 0x33 && sn > 0x34)||
-					(materialtype == 0x32 && materialsize == 0x31 && sn > 0x32)||
-					(materialtype == 0x32 && materialsize == 0x32 && sn > 0x34)||
-					(materialtype == 0x32 && materialsize == 0x33 && sn > 0x36)||
-					(materialtype == 0x33 && sn > 0x34))
+				if( (materialtype == 0x31 && materialsize == 0x33 && charsize > 0x34)||
+					(materialtype == 0x32 && materialsize == 0x31 && charsize > 0x32)||
+					(materialtype == 0x32 && materialsize == 0x32 && charsize > 0x34)||
+					(materialtype == 0x32 && materialsize == 0x33 && charsize > 0x36)||
+					(materialtype == 0x33 && charsize > 0x34))
 				{
-					if (sn!=0x41)
+					if (charsize!=0x41)
 					{
                         if (materialtype == 0x31 && materialsize == 0x33)
                             System.Windows.Forms.MessageBox.Show("Размер шрифта1-4");
@@ -267,25 +267,25 @@ namespace COM_A
                 tbDispSN.Text = "Заглавные буквы";
                 // Letter counters keep their start and end as character codes, and here they are
                 // shown as single characters.
-                char[] j= { Convert.ToChar(InputStartSns[rowSelectdindex]) };
+                char[] letter= { Convert.ToChar(InputStartSns[rowSelectdindex]) };
                 StringBuilder builder=new StringBuilder();
-                builder.Append(j);
+                builder.Append(letter);
                 tbSN1.Text = builder.ToString();
                 builder.Clear();
-                j[0] = Convert.ToChar(InputEndSns[rowSelectdindex]);
-                builder.Append(j);
+                letter[0] = Convert.ToChar(InputEndSns[rowSelectdindex]);
+                builder.Append(letter);
                 tbSN2.Text = builder.ToString();
             }
             else if (InputSNTypes[rowSelectdindex] == 2)
             {
                 tbDispSN.Text = "Строчные буквы";
-                char[] j = { Convert.ToChar(InputStartSns[rowSelectdindex]) };
+                char[] letter = { Convert.ToChar(InputStartSns[rowSelectdindex]) };
                 StringBuilder builder = new StringBuilder();
-                builder.Append(j);
+                builder.Append(letter);
                 tbSN1.Text = builder.ToString();
                 builder.Clear();
-                j[0] = Convert.ToChar(InputEndSns[rowSelectdindex]);
-                builder.Append(j);
+                letter[0] = Convert.ToChar(InputEndSns[rowSelectdindex]);
+                builder.Append(letter);
                 tbSN2.Text = builder.ToString();
             }
             else if (InputSNTypes[rowSelectdindex] == 3)
@@ -968,10 +968,10 @@ namespace COM_A
             ushort i;
             ushort printRangeStarSel = PrintStart;
             ushort printRangeEndSel = PrintEnd;
-            int charnum = 0;
+            int rowlabels = 0;
             if (PrintEnd >= PrintStart)
             {
-                int num2 = 0;
+                int labelsum = 0;
                 for (i = 1; i <= LastRow; i++)
                 {
                     if (InputSNTypes[i] > 0)
@@ -981,26 +981,26 @@ namespace COM_A
                         // row 2, so the start becomes 6 - 5 + 1 = 2. The total is 7 after row 3,
                         // so the end becomes 7. Letter counters work the same way on character
                         // codes, so 'A'..'C' gives 3.
-                        charnum = (InputEndSns[i] - InputStartSns[i]) + 1;
-                        num2 += charnum;
+                        rowlabels = (InputEndSns[i] - InputStartSns[i]) + 1;
+                        labelsum += rowlabels;
                     }
                     else
                     {
-                        charnum = 1;
-                        num2++;
+                        rowlabels = 1;
+                        labelsum++;
                     }
                     if (i == PrintStart)
                     {
                         // A start of 1 already matches label 1, so it is left as is.
                         if (PrintStart > 1)
-                            printRangeStarSel = (ushort)(num2 - charnum + 1);
+                            printRangeStarSel = (ushort)(labelsum - rowlabels + 1);
                     }
                     // If PrintEnd is past LastRow, the loop finishes without reaching this branch
                     // and PrintEnd keeps its row number. The casts to ushort wrap any total above
                     // 65535.
                     if (i == PrintEnd)
                     {
-                        printRangeEndSel = (ushort)num2;
+                        printRangeEndSel = (ushort)labelsum;
                         break;
                     }
                 }

@@ -138,29 +138,29 @@ namespace COM_A
 
                     // For letter counters, start and end are character codes shown as a single
                     // character.
-                    char[] b = new char[1];
-                    b[0] = Convert.ToChar(InputStartSn);
+                    char[] letter = new char[1];
+                    letter[0] = Convert.ToChar(InputStartSn);
 
                     StringBuilder sb = new StringBuilder();
-                    sb.Append(b);
+                    sb.Append(letter);
                     this.tbSN1.Text = sb.ToString();
                     sb.Clear();
-                    b[0] = Convert.ToChar(InputEndSn);
-                    sb.Append(b);
+                    letter[0] = Convert.ToChar(InputEndSn);
+                    sb.Append(letter);
                     this.tbSN2.Text = sb.ToString();
                 }
                 else if (InputSNType == 2)
                 {
                     this.tbDispSN.Text = "Строчные буквы";
 
-                    char[] b = new char[1];
-                    b[0] = Convert.ToChar(InputStartSn);
+                    char[] letter = new char[1];
+                    letter[0] = Convert.ToChar(InputStartSn);
                     StringBuilder sb = new StringBuilder();
-                    sb.Append(b);
+                    sb.Append(letter);
                     this.tbSN1.Text = sb.ToString();
                     sb.Clear();
-                    b[0] = Convert.ToChar(InputEndSn);
-                    sb.Append(b);
+                    letter[0] = Convert.ToChar(InputEndSn);
+                    sb.Append(letter);
                     this.tbSN2.Text = sb.ToString();
                 }
                 else if (InputSNType == 3)
@@ -594,60 +594,60 @@ namespace COM_A
                     this.dataGridView1.Rows[rowSelectdindex - 1].Selected = true;
 
                     strline = sr.ReadLine();
-                    int TwovarCount = 0;
-                    // Attribute lines are matched to text rows by position. TwovarCount counts
-                    // from 1 like the per-row arrays, and grid row TwovarCount - 1 is the same
+                    int attrRow = 0;
+                    // Attribute lines are matched to text rows by position. attrRow counts
+                    // from 1 like the per-row arrays, and grid row attrRow - 1 is the same
                     // row.
                     while (strline != "SNAttr")
                     {
-                        TwovarCount++;
+                        attrRow++;
                         toks2 = strline.Split(',');
                         // In the file, decoration comes before direction, while in the grid
                         // direction is column 6 and decoration is column 7.
-                        REPEATNUM[TwovarCount] = Convert.ToByte(toks2[0]);
-                        SegLens[TwovarCount] = Convert.ToByte(toks2[1]);
-                        CharSizes[TwovarCount] = Convert.ToByte(toks2[2]);
-                        DecorateModes[TwovarCount] = Convert.ToByte(toks2[3]);
-                        PrintDirections[TwovarCount] = Convert.ToByte(toks2[4]);
+                        REPEATNUM[attrRow] = Convert.ToByte(toks2[0]);
+                        SegLens[attrRow] = Convert.ToByte(toks2[1]);
+                        CharSizes[attrRow] = Convert.ToByte(toks2[2]);
+                        DecorateModes[attrRow] = Convert.ToByte(toks2[3]);
+                        PrintDirections[attrRow] = Convert.ToByte(toks2[4]);
 
-                        gridviewdt.Rows[TwovarCount - 1][3] = SegLens[TwovarCount];
-                        gridviewdt.Rows[TwovarCount - 1][4] = REPEATNUM[TwovarCount];
-                        gridviewdt.Rows[TwovarCount - 1][5] = CharSizes[TwovarCount];
-                        gridviewdt.Rows[TwovarCount - 1][6] = PrintDirections[TwovarCount];
-                        gridviewdt.Rows[TwovarCount - 1][7] = DecorateModes[TwovarCount];
+                        gridviewdt.Rows[attrRow - 1][3] = SegLens[attrRow];
+                        gridviewdt.Rows[attrRow - 1][4] = REPEATNUM[attrRow];
+                        gridviewdt.Rows[attrRow - 1][5] = CharSizes[attrRow];
+                        gridviewdt.Rows[attrRow - 1][6] = PrintDirections[attrRow];
+                        gridviewdt.Rows[attrRow - 1][7] = DecorateModes[attrRow];
 
-                        if (Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][3]) == 0)
-                            dataGridView1.Rows[TwovarCount - 1].Cells[3].Value = "Автоматический";
+                        if (Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][3]) == 0)
+                            dataGridView1.Rows[attrRow - 1].Cells[3].Value = "Автоматический";
                         else
-                            dataGridView1.Rows[TwovarCount - 1].Cells[3].Value = gridviewdt.Rows[TwovarCount - 1][3].ToString();
-                        dataGridView1.Rows[TwovarCount - 1].Cells[4].Value = gridviewdt.Rows[TwovarCount - 1][4].ToString();
-                        if ((Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][5])) == 65)
-                            dataGridView1.Rows[TwovarCount - 1].Cells[5].Value = "Автоматический";
+                            dataGridView1.Rows[attrRow - 1].Cells[3].Value = gridviewdt.Rows[attrRow - 1][3].ToString();
+                        dataGridView1.Rows[attrRow - 1].Cells[4].Value = gridviewdt.Rows[attrRow - 1][4].ToString();
+                        if ((Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][5])) == 65)
+                            dataGridView1.Rows[attrRow - 1].Cells[5].Value = "Автоматический";
                         else
-                            dataGridView1.Rows[TwovarCount - 1].Cells[5].Value = (Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][5]) - 48).ToString();
+                            dataGridView1.Rows[attrRow - 1].Cells[5].Value = (Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][5]) - 48).ToString();
 
-                        if (Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][6]) == 1)
-                            dataGridView1.Rows[TwovarCount - 1].Cells[6].Value = "Горизонтальное";
-                        else if (Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][6]) == 2)
-                            dataGridView1.Rows[TwovarCount - 1].Cells[6].Value = "Вертикальное";
+                        if (Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][6]) == 1)
+                            dataGridView1.Rows[attrRow - 1].Cells[6].Value = "Горизонтальное";
+                        else if (Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][6]) == 2)
+                            dataGridView1.Rows[attrRow - 1].Cells[6].Value = "Вертикальное";
 
-                        if (Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][7]) == 1)
-                            dataGridView1.Rows[TwovarCount - 1].Cells[7].Value = "Обычный";
-                        else if (Convert.ToDecimal(gridviewdt.Rows[TwovarCount - 1][7]) == 2)
-                            dataGridView1.Rows[TwovarCount - 1].Cells[7].Value = "Подчёркивание";
+                        if (Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][7]) == 1)
+                            dataGridView1.Rows[attrRow - 1].Cells[7].Value = "Обычный";
+                        else if (Convert.ToDecimal(gridviewdt.Rows[attrRow - 1][7]) == 2)
+                            dataGridView1.Rows[attrRow - 1].Cells[7].Value = "Подчёркивание";
 
                         strline = sr.ReadLine();
                     }
                     strline = sr.ReadLine();
-                    TwovarCount = 0;
+                    attrRow = 0;
                     // Counter entries also start again at row 1.
                     while (strline != "FileAttr")
                     {
-                        TwovarCount++;
+                        attrRow++;
                         toks2 = strline.Split(',');
-                        InputSNTypes[TwovarCount] = Convert.ToInt16(toks2[0]);
-                        InputStartSns[TwovarCount] = Convert.ToInt16(toks2[1]);
-                        InputEndSns[TwovarCount] = Convert.ToInt16(toks2[2]);
+                        InputSNTypes[attrRow] = Convert.ToInt16(toks2[0]);
+                        InputStartSns[attrRow] = Convert.ToInt16(toks2[1]);
+                        InputEndSns[attrRow] = Convert.ToInt16(toks2[2]);
                         strline = sr.ReadLine();
                     }
 
@@ -698,7 +698,7 @@ namespace COM_A
         {
             ushort templastrow = LastRow;
             ushort templineindex = 1;
-            int i = 0;
+            int sncount = 0;
             ReplacedSum = 0;
             // This runs for every row up to LastRow, not just the range. It resets LineIndex to
             // the row's own number and writes a 0 just past each row's text in InputBuf.
@@ -727,15 +727,15 @@ namespace COM_A
                     {
 						if (InputSNTypes[templastrow] == 1 || InputSNTypes[templastrow] == 2)
 						{
-							i = (InputEndSns[templastrow] - InputStartSns[templastrow] + 1);
+							sncount = (InputEndSns[templastrow] - InputStartSns[templastrow] + 1);
 						}
 						else if (InputSNTypes[templastrow] == 3 || InputSNTypes[templastrow] == 4)
 						{
-							i = (InputEndSns[templastrow] - InputStartSns[templastrow] + 1);
+							sncount = (InputEndSns[templastrow] - InputStartSns[templastrow] + 1);
 						}
 
 						// The sum is kept as ushort, so totals above 65535 wrap.
-						ReplacedSum = (ushort)(ReplacedSum + i * REPEATNUM[templastrow]);
+						ReplacedSum = (ushort)(ReplacedSum + sncount * REPEATNUM[templastrow]);
                     }
                     else
                     {
@@ -760,7 +760,7 @@ namespace COM_A
         /// </summary>
         private ushort getLineIndex(ushort printline, short printtype, ushort inputline)
         {
-            ushort totalline, templineindex; int tempnum1 = 0, tempnum2 = 0; int tempnums;
+            ushort pos, templineindex; int labelsum = 0, skipped = 0; int sncount;
 
             // Printed numbers wrap around the total from ReplaceSegmentBySN. With a total of 7,
             // printline 9 becomes 2. ReplaceSegmentBySN must have run first and left a non-zero
@@ -783,9 +783,9 @@ namespace COM_A
                     byte havegraph = 0;
                     // A row whose buffer holds only code 29 bytes counts as empty and adds no
                     // markers.
-                    for (totalline = 0; totalline < InputBufLen[templineindex]; totalline++)
+                    for (pos = 0; pos < InputBufLen[templineindex]; pos++)
                     {
-                        if (InputBuf[templineindex, totalline] == 29)
+                        if (InputBuf[templineindex, pos] == 29)
                             continue;
                         else
                         {
@@ -794,32 +794,32 @@ namespace COM_A
                         }
                     }
 
-                    tempnums = 0;
+                    sncount = 0;
 					if (havegraph == 1)
 					{
 						if (InputSNTypes[templineindex] != 0) //计数器
 						{
 							if (InputSNTypes[templineindex] == 1 || InputSNTypes[templineindex] == 2)
 							{
-								tempnums = InputEndSns[templineindex] - InputStartSns[templineindex] + 1;
+								sncount = InputEndSns[templineindex] - InputStartSns[templineindex] + 1;
 							}
 							else if (InputSNTypes[templineindex] == 3 || InputSNTypes[templineindex] == 4)
 							{
-								tempnums = InputEndSns[templineindex] - InputStartSns[templineindex] + 1;
+								sncount = InputEndSns[templineindex] - InputStartSns[templineindex] + 1;
 							}
 
-							tempnum1 += tempnums * REPEATNUM[templineindex];
-							// Rows before inputline only build up tempnum2, and it is subtracted
+							labelsum += sncount * REPEATNUM[templineindex];
+							// Rows before inputline only build up skipped, and it is subtracted
 							// before comparing. That makes printline count from inputline, not
 							// from row 1.
 							if (templineindex >= inputline)
 							{
-								if (tempnum1 - tempnum2 >= printline)
+								if (labelsum - skipped >= printline)
 								{
 									return (LineIndex[templineindex]);
 								}
 							}
-							else tempnum2 = tempnum1;
+							else skipped = labelsum;
 						}
 						else
 						{
@@ -827,16 +827,16 @@ namespace COM_A
 							{
 								if (REPEATNUM[templineindex] > 1)
 								{
-									tempnum1 = tempnum1 + REPEATNUM[templineindex] - tempnum2;
-									if (tempnum1 >= printline)
+									labelsum = labelsum + REPEATNUM[templineindex] - skipped;
+									if (labelsum >= printline)
 									{
 										return (LineIndex[templineindex]);
 									}
 								}
 								else
 								{
-									tempnum1++;
-									if (tempnum1 - tempnum2 >= printline)
+									labelsum++;
+									if (labelsum - skipped >= printline)
 									{
 										return (LineIndex[templineindex]);
 									}
@@ -847,13 +847,13 @@ namespace COM_A
 							{
 								if (REPEATNUM[templineindex] > 1)
 								{
-									tempnum2 += REPEATNUM[templineindex];
-									tempnum1 = tempnum2;
+									skipped += REPEATNUM[templineindex];
+									labelsum = skipped;
 								}
 								else
 								{
-									tempnum2++;
-									tempnum1 = tempnum2;
+									skipped++;
+									labelsum = skipped;
 								}
 							}
 						}
@@ -916,28 +916,28 @@ namespace COM_A
                 this.dataGridView1.Rows.Add();
                 DataRow dr = gridviewdt.NewRow();
                 gridviewdt.Rows.Add(dr);
-                int seg1num = gridviewdt.Rows.Count;
+                int rowcount = gridviewdt.Rows.Count;
 
-                getLineParas(seg1num);
+                getLineParas(rowcount);
 
-                dr[0] = seg1num;
+                dr[0] = rowcount;
                 dr[1] = "";
                 dr[2] = "";
-                dr[3] = SegLens[seg1num];
-                dr[4] = REPEATNUM[seg1num];
-                dr[5] = CharSizes[seg1num];
-                dr[6] = PrintDirections[seg1num];
-                dr[7] = DecorateModes[seg1num];
+                dr[3] = SegLens[rowcount];
+                dr[4] = REPEATNUM[rowcount];
+                dr[5] = CharSizes[rowcount];
+                dr[6] = PrintDirections[rowcount];
+                dr[7] = DecorateModes[rowcount];
 
                 // Row numbers are rewritten for every row, and the new last row becomes the
                 // selection.
-                for (int i = 0; i < seg1num; i++)
+                for (int i = 0; i < rowcount; i++)
                 {
                     DisplayOneRow(i);
                 }
                 for (int i = 0; i < dataGridView1.Rows.Count; i++)
                     dataGridView1.Rows[i].Selected = false;
-                this.dataGridView1.Rows[seg1num - 1].Selected = true;
+                this.dataGridView1.Rows[rowcount - 1].Selected = true;
                 rowSelectdindex = dataGridView1.Rows.Count;
 
                 // The input fields and the counter are cleared for the new blank row.

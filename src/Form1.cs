@@ -155,8 +155,8 @@ namespace COM_A
             try
             {
                 // 波特率
-                string[] str1 = { "1200", "2400", "4800", "9600", "19200", "38400", "43000", "56000", "57600", "115200", "128000", "230400", "256000", "384000" };
-                comboBox2.DataSource = str1;
+                string[] baudRates = { "1200", "2400", "4800", "9600", "19200", "38400", "43000", "56000", "57600", "115200", "128000", "230400", "256000", "384000" };
+                comboBox2.DataSource = baudRates;
                 comboBox2.Text = myConfing.ConfingGetValue("buadRate");
                 if (comboBox2.Text == "")
                 {
@@ -173,8 +173,8 @@ namespace COM_A
                 }
 
                 // 数据位
-                string[] str2 = { "5", "6", "7", "8", "9", "10" };
-                comboBox4.DataSource = str2;
+                string[] dataBits = { "5", "6", "7", "8", "9", "10" };
+                comboBox4.DataSource = dataBits;
                 comboBox4.Text = myConfing.ConfingGetValue("dataBits");
                 if (comboBox4.Text == "")
                 {
@@ -459,11 +459,11 @@ namespace COM_A
             // Size code from the font box. 48 is automatic and always passes. The largest digit
             // allowed is '4' for Material '1' with MaterialSize '3', '2' for '2'/'1', '4' for
             // '2'/'2', '6' for '2'/'3', and '4' for any '3'.
-            int xiabiao = cmbFont.SelectedIndex + 48;
-            if (xiabiao == 48)
+            int CharSize = cmbFont.SelectedIndex + 48;
+            if (CharSize == 48)
                 return 0;
 
-            if ((Material == 49 && MaterialSize == 51 && xiabiao > 52) || (Material == 50 && MaterialSize == 49 && xiabiao > 50) || (Material == 50 && MaterialSize == 50 && xiabiao > 52) || (Material == 50 && MaterialSize == 51 && xiabiao > 54) || (Material == 51 && xiabiao > 52))
+            if ((Material == 49 && MaterialSize == 51 && CharSize > 52) || (Material == 50 && MaterialSize == 49 && CharSize > 50) || (Material == 50 && MaterialSize == 50 && CharSize > 52) || (Material == 50 && MaterialSize == 51 && CharSize > 54) || (Material == 51 && CharSize > 52))
             {
                 MessageBox.Show("Размер символов не позволяет печатать в 2 строки!");
                 return -1;
