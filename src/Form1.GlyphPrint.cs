@@ -795,10 +795,10 @@ namespace COM_A
                     i = text[LEN1] * LEN + fontbase;
                     // The file is opened by relative name, so it resolves against the process's
                     // current directory.
-                    FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
-                    FileBook.Seek(i, SeekOrigin.Begin);
-                    FileBook.Read(FontBuf2, 0, LEN);
-                    FileBook.Close();
+                    FileStream glyphFile = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
+                    glyphFile.Seek(i, SeekOrigin.Begin);
+                    glyphFile.Read(FontBuf2, 0, LEN);
+                    glyphFile.Close();
                     if (order == 0x01)
                     {
                         ConvertASCIIZM(FontBuf2, xx, colnum, linenum);
@@ -962,10 +962,10 @@ namespace COM_A
                     // The byte value indexes the same 256-glyph block as ASCII does, so codes
                     // 0-127 and 128-255 of one font and size share one table in the file.
                     offset = text[i] * LEN + fontbase;
-                    FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
-                    FileBook.Seek(offset, SeekOrigin.Begin);
-                    FileBook.Read(FontBuf2, 0, LEN);
-                    FileBook.Close();
+                    FileStream glyphFile = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
+                    glyphFile.Seek(offset, SeekOrigin.Begin);
+                    glyphFile.Read(FontBuf2, 0, LEN);
+                    glyphFile.Close();
                     if (order == 0x01)
                     {
                         Convert866RUSSIAZM(FontBuf2, FontBuf2, xx, colnum, linenum);
@@ -1072,10 +1072,10 @@ namespace COM_A
             }
             // For example, size 32 with text[1] = 10 gives 18869184 + 6768 + 10 x 128 = 18877232.
             temp = (uint)(text[1] * LEN + temp);
-            FileStream FileBook = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
-            FileBook.Seek((int)temp, SeekOrigin.Begin);
-            FileBook.Read(FontBuf2, 0, LEN);
-            FileBook.Close();
+            FileStream glyphFile = new FileStream("RUSSIA311", FileMode.Open, FileAccess.Read);
+            glyphFile.Seek((int)temp, SeekOrigin.Begin);
+            glyphFile.Read(FontBuf2, 0, LEN);
+            glyphFile.Close();
             if (order == 0x01)
                 ConvertHZZM(FontBuf2, xx, zk_num);
         }
@@ -1135,15 +1135,15 @@ namespace COM_A
             byte free_lenth = SegLens[rowSelectdindex];
                 if (SegLens[rowSelectdindex]==0) free_lenth=100;
 
-            byte lineweight = 0;
+            byte charsize = 0;
             if (setcharsize == 0x00)
-                lineweight = CharSizes[rowSelectdindex];
+                charsize = CharSizes[rowSelectdindex];
             else
-                lineweight = setcharsize;
+                charsize = setcharsize;
             // Auto size is measured at the smallest size, '1'.
-            if (lineweight == 0x41)//CHARSIZE_AUTO
+            if (charsize == 0x41)//CHARSIZE_AUTO
             {
-                lineweight = 49;// "1";
+                charsize = 49;// "1";
             }
             for (i = startpos; i < endpos; i++)
             {
@@ -1166,33 +1166,33 @@ namespace COM_A
                             // and each extra digit adds one gap; 1000 or more adds no width. Type
                             // 3 always takes three digits.
                             if (endsn < 10)
-                                width += getLetterWidth(FontOption, lineweight, 48);
+                                width += getLetterWidth(FontOption, charsize, 48);
                             else if (endsn < 100)
                             {
-                                width += (getLetterWidth(FontOption, lineweight, 48) << 1);
+                                width += (getLetterWidth(FontOption, charsize, 48) << 1);
                                 count++;
                             }
                             else if (endsn < 1000)
                             {
-                                width += 3 * getLetterWidth(FontOption, lineweight, 48);
+                                width += 3 * getLetterWidth(FontOption, charsize, 48);
                                 count += 2;
                             }
                         }
                         else if (sn_type == 0x03)
                         {
-                            width += 3 * getLetterWidth(FontOption, lineweight, 48);
+                            width += 3 * getLetterWidth(FontOption, charsize, 48);
                             count += 2;
                         }
                         else if (sn_type == 0x05 || sn_type == 0x06)
                         {
-                            width += getLetterWidth(FontOption, lineweight, 119);
+                            width += getLetterWidth(FontOption, charsize, 119);
                         }
                     }
                     else
                     {
                         // Character 128 counts the full cell width from CH_HXZX, not a table
                         // width.
-                        width += CH_HXZX[lineweight - 0x31, 0];
+                        width += CH_HXZX[charsize - 0x31, 0];
                         count++;
                     }
 
@@ -1227,14 +1227,14 @@ namespace COM_A
                     count++;
                     if (contains_up_down == 1)
                     {
-                        if (lineweight<= 0x33)
+                        if (charsize<= 0x33)
                             width += getLetterWidth(FontOption, 0x31, letter);
                         else
                             width += getLetterWidth(FontOption, 0x33, letter);
                         contains_up_down = 0;
                     }
                     else
-                        width += getLetterWidth(FontOption, lineweight, letter);
+                        width += getLetterWidth(FontOption, charsize, letter);
                 }
             }
             // An added serial number follows the same digit rules as one inside the line.
@@ -1245,32 +1245,32 @@ namespace COM_A
                 if (sn_type == 4)
                 {
                     endsn = InputEndSns[rowSelectdindex];
-                    if (endsn < 10) width += getLetterWidth(FontOption, lineweight, 48);
+                    if (endsn < 10) width += getLetterWidth(FontOption, charsize, 48);
                     else if (endsn < 100)
                     {
-                        width += (getLetterWidth(FontOption, lineweight, 48) << 1);
+                        width += (getLetterWidth(FontOption, charsize, 48) << 1);
                         count++;
                     }
                     else if (endsn < 1000)
                     {
-                        width += (3*getLetterWidth(FontOption, lineweight, 48));
+                        width += (3*getLetterWidth(FontOption, charsize, 48));
                         count += 2;
                     }
                 }
                 else if (sn_type == 3)
                 {
-                    width += (3 * getLetterWidth(FontOption, lineweight, 48));
+                    width += (3 * getLetterWidth(FontOption, charsize, 48));
                     count += 2;
                 }
                 else if (sn_type == 5 || sn_type == 6)
                 {
-                    width += getLetterWidth(FontOption, lineweight, 119);
+                    width += getLetterWidth(FontOption, charsize, 119);
                 }
             }
             else if (addletter == 128)
             {
                 count++;
-                width += CH_HXZX[lineweight - 0x31, 0];
+                width += CH_HXZX[charsize - 0x31, 0];
             }
             else if (addletter != '\0')
             {
@@ -1278,18 +1278,18 @@ namespace COM_A
                 count++;
                 if (contains_up_down == 1)
                 {
-                    if (lineweight<= 0x33) width += getLetterWidth(FontOption, 0x31, (byte)addletter);
+                    if (charsize<= 0x33) width += getLetterWidth(FontOption, 0x31, (byte)addletter);
                     else width += getLetterWidth(FontOption, 0x33, (byte)addletter);
                     contains_up_down = 0;
                 }
-                else width += getLetterWidth(FontOption, lineweight, (byte)addletter);
+                else width += getLetterWidth(FontOption, charsize, (byte)addletter);
             }
             // The reserve is the size's fontsizes entry, but never below 57.
-            lineweight = fontsizes[lineweight - 0x31];
-            if (lineweight < 57)
+            charsize = fontsizes[charsize - 0x31];
+            if (charsize < 57)
                 reserve = 57;
             else
-                reserve = lineweight;
+                reserve = charsize;
 
             if (SizeRatio == 1)
             {
